@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Marker attribute carrying no data of its own.
+/// </summary>
+public class ReadOnlyAttribute : PropertyAttribute
+{
+    public ReadOnlyAttribute()
+    {
+    }
+}

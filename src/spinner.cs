@@ -1,0 +1,21 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class spinner : MonoBehaviour {
+    public float speed;
+    public Transform spin; 
+    Vector3 trans;
+
+    void start() {
+
+        spin = GetComponent<Transform>();
+        
+    }
+
+	void Update() {
+
+        trans = new Vector3(spin.rotation.x, spin.rotation.y, spin.rotation.z);
+        // Scaling by Time.deltaTime makes the z turn rate speed degrees per second of scaled time.
+        spin.Rotate(trans.x, trans.y, speed* Time.deltaTime);
+	}
+}
