@@ -271,7 +271,7 @@ public class Actor : MonoBehaviour {
     }
 
     // Color the Actor a color over time.
-    public Coroutine flashColor (Color flashColor, float time, int numFlashes) {
+    public Coroutine flashColor (Color flashColor, float time = 1f, int numFlashes = 1) {
         if (numFlashes <= 0)
             return null;
 

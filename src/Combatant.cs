@@ -89,6 +89,8 @@ public class Combatant : Character, I_Destructible, I_Vulnerable {
 		return true;
 	}
 	
+	public Transform getTransform() { return transform; }
+
 	public virtual void takeDamage(Damage damage, GameObject source) {
 		if(IsInvulnerable || IsDead) return;
 		

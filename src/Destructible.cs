@@ -18,6 +18,8 @@ public class Destructible : MonoBehaviour, I_Destructible, I_Vulnerable, Saveabl
             deathEffectLocation = transform;
     }
 
+    public Transform getTransform() { return transform; }
+
     /// <summary>
     /// Damage is not accumulated. A single hit must reach durability to destroy.
     /// </summary>

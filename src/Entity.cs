@@ -24,7 +24,7 @@ public class Entity : MonoBehaviour {
 		ft_kit = GetComponentInChildren<FloatingTextKit>();
 	}
 	
-	public static List<Entity> freezeAllEntities(bool freeze) {
+	public static List<Entity> freezeAllEntities(bool freeze = true) {
 		// When freezing, only entities not already frozen are returned, so thawing that list
 		// leaves earlier freezes in place.
 		List<Entity> affected = new List<Entity>(allEntities.Count);

@@ -6,4 +6,6 @@ public interface I_Vulnerable
     /// Passes the damaging object along with the damage so the receiver knows where it came from.
     /// </summary>
     void takeDamage(Damage damage, GameObject source);
+
+    Transform getTransform();
 }

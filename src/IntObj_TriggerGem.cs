@@ -39,6 +39,8 @@ public class IntObj_TriggerGem : IntObj_Controller, I_Vulnerable, SaveableCompon
         }
     }
     
+    public Transform getTransform() { return transform; }
+
     public void takeDamage(Damage damage, GameObject source)
     {
         // wasHit is true only during this call, so interactionConditions passes only for

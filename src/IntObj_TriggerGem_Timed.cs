@@ -36,6 +36,8 @@ public class IntObj_TriggerGem_Timed : IntObj_Controller_Timed, I_Vulnerable
         }
     }
 
+    public Transform getTransform() { return transform; }
+
     public void takeDamage(Damage damage, GameObject source)
     {
         // wasHit is true only during this call, so only damage passes interactionConditions.

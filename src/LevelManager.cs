@@ -53,14 +53,14 @@ public class LevelManager : MonoBehaviour, SaveableComponent
         clearTimeStart = Time.time;
     }
 
-    public static Coroutine LoadLevel(int level, float time, float fadeTime = 1f)
+    public static Coroutine LoadLevel(int level, float time = 0f, float fadeTime = 1f)
     {
         if (current == null)
             return null;
         return current.loadLevel(level, time, fadeTime);
     }
 
-    public static Coroutine CompleteLevel(int nextLevel, float fadeTime)
+    public static Coroutine CompleteLevel(int nextLevel, float fadeTime = 1f)
     {
         if (current == null)
             return null;

@@ -53,6 +53,8 @@ public class MagicShield : MonoBehaviour, I_Vulnerable
     }
 
     /* I_VULNERABLE IMPLEMENTATION */
+    public Transform getTransform() { return transform; }
+
     // NOTE: This is _not_ how you should implement this for typical weapon damage.
     public void takeDamage(Damage damage, GameObject source)
     {

@@ -41,7 +41,7 @@ public class Objective : UnityEngine.MonoBehaviour, SaveableComponent
 
   public PackagedComponent save()
   {
-    return (PackagedComponent) new PackagedObjective((SaveableComponent) this, (UnityEngine.MonoBehaviour) this);
+    return (PackagedComponent) new PackagedObjective((SaveableComponent) this, this);
   }
 
   public bool load(PackagedComponent p)

@@ -2,14 +2,6 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>
-/// Implemented by anything whose state can be blended from a start value to an end value as
-/// progress runs from 0 to 1.
-/// </summary>
-public interface Phaseable<T>
-{
-    void phaseUpdate(T start, T end, float animationProgress);
-}
 public static class Phaser
 {
     /// <summary>

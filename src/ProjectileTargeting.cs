@@ -28,6 +28,10 @@ public class ProjectileTargeting : MonoBehaviour {
 	}
 
 	
+	protected static float degToRad(float degrees) {
+		return degrees * Mathf.Deg2Rad;
+	}
+
 	//Overrides
 	protected virtual void Start() {
 		//disable player targeting

@@ -6,7 +6,7 @@ public class spinner : MonoBehaviour {
     public Transform spin; 
     Vector3 trans;
 
-    void start() {
+    void Start() {
 
         spin = GetComponent<Transform>();
         
