@@ -56,6 +56,14 @@ namespace UnityEngine
             max += d;
         }
 
+        internal Shape Moved(Vector2 d)
+        {
+            var s = (Shape)MemberwiseClone();
+            if (pts != null) s.pts = (Vector2[])pts.Clone();
+            s.Translate(d);
+            return s;
+        }
+
         internal float Area { get { return IsCircle ? Mathf.PI * radius * radius : (max.x - min.x) * (max.y - min.y); } }
 
         internal void Project(Vector2 axis, out float lo, out float hi)
@@ -92,9 +100,14 @@ namespace UnityEngine
 
         /// <summary>The axes that can separate a and b: x, y, the polygons' edge normals, and from a circle
         /// towards the other shape's nearest vertex (or centre).</summary>
+        [ThreadStatic] static List<Vector2> axesBuffer;
+
         static List<Vector2> Axes(Shape a, Shape b, Vector2 extra)
         {
-            var axes = new List<Vector2> { Right, Up };
+            List<Vector2> axes = axesBuffer ?? (axesBuffer = new List<Vector2>());
+            axes.Clear();
+            axes.Add(Right);
+            axes.Add(Up);
             if (extra.sqrMagnitude > 1e-12f) axes.Add(extra.normalized);
             if (a.pts != null) axes.AddRange(a.normals);
             if (b.pts != null) axes.AddRange(b.normals);
@@ -137,10 +150,10 @@ namespace UnityEngine
         }
 
         /// <summary>Moves a by d: the first fraction t in [0, 1] at which it touches b and the normal there
-        /// (from b to a). A shape that overlaps b at the start hits at t = 0 with inside set.</summary>
-        internal static bool Sweep(Shape a, Vector2 d, Shape b, out float t, out Vector2 normal, out bool inside)
+        /// (from b to a). A shape that overlaps b at the start hits at t = 0, normal against d.</summary>
+        internal static bool Sweep(Shape a, Vector2 d, Shape b, out float t, out Vector2 normal)
         {
-            t = 0f; inside = false;
+            t = 0f;
             normal = -d.normalized;
             if (a.IsCircle && b.IsCircle)
             {
@@ -148,7 +161,6 @@ namespace UnityEngine
                 float r = a.radius + b.radius, qa = Shape.Dot(d, d), qb = 2f * Shape.Dot(p, d), qc = Shape.Dot(p, p) - r * r;
                 if (qc <= 1e-6f)
                 {
-                    inside = true;
                     if (d.sqrMagnitude < 1e-12f) normal = p.sqrMagnitude > 1e-12f ? p.normalized : Up;
                     return true;
                 }
@@ -181,7 +193,7 @@ namespace UnityEngine
             if (enter > 1f || exit < 0f) return false;
             if (enter <= 0f)
             {
-                inside = true;
+                // Penetration reuses the axes buffer, so only after the loop above.
                 if (d.sqrMagnitude < 1e-12f) Penetration(a, b, out normal);
                 return true;
             }

@@ -10,10 +10,10 @@ namespace UnityEngine
         public struct EmissionModule
         {
             internal ParticleSystem system;
-            public bool enabled { get { return system.emissionEnabled; } set { system.emissionEnabled = value; } }
+            public bool enabled { get { return system.emitting; } set { system.emitting = value; } }
         }
 
-        bool emissionEnabled = true;
+        bool emitting = true;
         [NonSerialized] bool playing;
 
         public EmissionModule emission { get { return new EmissionModule { system = this }; } }

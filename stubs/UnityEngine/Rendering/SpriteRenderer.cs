@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine.SpriteRenderer, Sprite, Texture2D): keeps its values;
-// nothing is drawn. A sprite's bounds follow from its rect, pivot and pixels per unit, as in Unity.
+// nothing is drawn. A sprite's bounds follow from its rect, pivot and pixels per unit, as in Unity;
+// the host makes sprites with Unity's Sprite.Create.
 namespace UnityEngine
 {
     public sealed class SpriteRenderer : Renderer
@@ -14,11 +15,12 @@ namespace UnityEngine
 
     public sealed class Sprite : Object
     {
-        Rect rect;
-        Vector2 pivot;
-        float pixelsPerUnit;
+        Rect rect = new Rect(0f, 0f, 100f, 100f);
+        Vector2 pivot = new Vector2(0.5f, 0.5f);
+        float pixelsPerUnit = 100f;
 
-        Sprite() { }
+        /// <summary>A blank placeholder: one unit square, pivot at its centre (Resources loads art as these).</summary>
+        internal Sprite() { }
 
         /// <summary>pivot is relative to the rect (0..1); the size in units is rect size / pixelsPerUnit.</summary>
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
