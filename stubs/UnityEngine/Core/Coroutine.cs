@@ -29,6 +29,7 @@ namespace UnityEngine
         internal bool done;
         object waitOn;
         float resumeAt;
+        int steppedFrame = -1;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
@@ -48,6 +49,7 @@ namespace UnityEngine
         internal bool Ready(Host.Phase phase)
         {
             if (done) return false;
+            if (phase == Host.Phase.Update && steppedFrame == Time.frameCount && !(waitOn is Coroutine)) return false;
             switch (waitOn)
             {
                 case WaitForEndOfFrame _: return phase == Host.Phase.EndOfFrame;
@@ -61,6 +63,7 @@ namespace UnityEngine
         internal void Step()
         {
             if (done) return;
+            steppedFrame = Time.frameCount;
             bool more;
             try { more = routine.MoveNext(); }
             catch (Exception e) { Debug.LogException(e); more = false; }

@@ -25,6 +25,7 @@ namespace UnityEngine {
     public class AnimationCurve {
         private Keyframe[] m_Keys;
 
+        public AnimationCurve() : this(new Keyframe[0]) { }
         public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
 
         public Keyframe[] keys {
