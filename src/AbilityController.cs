@@ -122,7 +122,7 @@ public class AbilityController : MonoBehaviour{
   }
 
   public bool isSelected(PlayerAbility a) {
-    return abilities[selectedAbilityIndex] == a;
+    return actives[selectedAbilityIndex] == a;
   }
 
   public bool[] saveAbilities() {

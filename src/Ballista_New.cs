@@ -34,7 +34,7 @@ public class Ballista_New : InteractableObject_SingleState {
 		if (canUse) {
 			fire();
 			canUse = false;
-			cooldownTimer.startTimerAsCoroutine(cooldownTime);
+			StartCoroutine(cooldownTimer.startTimerAsCoroutine(cooldownTime));
 		}
 	}
 	#endregion

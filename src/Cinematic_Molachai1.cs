@@ -35,10 +35,10 @@ public class Cinematic_Molachai1 : Cinematic
         Player.main.StopAllCoroutines();
         Player.main.IsControllable = true;
         // Final marks must match the last moveTo targets in the script (playerWalk[1],
-        // molachaiWalk[2]).
+        // molachaiWalk[1]).
         Player._Position = playerWalk[1].position;
         molachai.StopAllCoroutines();
-        molachai.transform.position = molachaiWalk[2].position;
+        molachai.transform.position = molachaiWalk[1].position;
         molachai.faceDirection(1);
         molachai.standStill();
 		// Gold is topped up to 750 here, so the Gold check near the end of the script plays

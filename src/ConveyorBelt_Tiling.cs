@@ -30,7 +30,7 @@ public class ConveyorBelt_Tiling : MonoBehaviour
                     linkInstance.GetComponent<Animator>().SetBool("Moving", true);
                     // The direction flag is read after speed was scaled, so a negative speedScale
                     // flips the sign.
-                    linkInstance.GetComponent<Animator>().SetBool("isMovingRight", speedScale * GetComponent<SurfaceEffector2D>().speed < 0);
+                    linkInstance.GetComponent<Animator>().SetBool("isMovingRight", GetComponent<SurfaceEffector2D>().speed > 0);
                 }
                 linkInstance.transform.parent = transform;
             }

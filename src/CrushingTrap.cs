@@ -100,7 +100,7 @@ public class CrushingTrap : MonoBehaviour {
             singleFrameMovement(fallingSpeed, fallPoint.position);
             // Exact equality works because MoveTowards returns the destination itself once it is
             // within one step.
-            if (transform.position == fallPoint.position) {
+            if ((Vector2)transform.position == (Vector2)fallPoint.position) {
                 movementState = MovementType.None;
                 if (ground_hit_sound != null) {
                     ground_hit_sound.Play();

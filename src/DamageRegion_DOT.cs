@@ -10,6 +10,14 @@ public class DamageRegion_DOT : DamageRegion, DMonitor {
     Dictionary<Transform, DamageOverTime> affected;
     public Dictionary<Transform, DamageOverTime> Affected { get { return getOrCreateDictionary(); } }
 
+    // The effect is applied on entering; staying inside would restart it on every physics step.
+    new void OnTriggerStay2D(Collider2D col) {
+    }
+
+    void OnTriggerEnter2D(Collider2D col) {
+        base.OnTriggerStay2D(col);
+    }
+
     protected override void OnHit(I_Vulnerable v) {
         if (v == null) {
             return;

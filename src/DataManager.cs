@@ -24,6 +24,7 @@ public class DataManager : MonoBehaviour {
 		}
 		else if (main != this) {
 			GameObject.Destroy (gameObject);
+			return;
 		}
 		GameObject.DontDestroyOnLoad (gameObject);
 		//_________________________________________________ initialize savedSceneData dimensions to the total scene count

@@ -229,8 +229,13 @@ public class GuardAI : StateBasedAI
 		// Aims the sight test at a Combatant's head rather than its origin.
 		if (source.GetComponent<Combatant>() != null) attackerLocation = source.GetComponent<Combatant>().actor.Head.position;
 
-		// A hit from an unseen source pushes the search state unless the guard is fleeing.
-		if (!IsFleeing && !isVisible(attackerLocation)) brain.addState(cantSeeDamageSourceState);
+		// A hit from an unseen source pushes the search state, handed the attacker (a Combatant, else
+		// the source's transform), unless the guard is fleeing.
+		if (!IsFleeing && !isVisible(attackerLocation) && cantSeeDamageSourceState != null) {
+			if (source.GetComponent<Combatant>() != null) cantSeeDamageSourceState.sendInfo(source.GetComponent<Combatant>());
+			else cantSeeDamageSourceState.sendInfo(source.transform);
+			brain.addState(cantSeeDamageSourceState);
+		}
     }
 
 	

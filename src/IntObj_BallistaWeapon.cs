@@ -7,6 +7,8 @@ public class IntObj_BallistaWeapon : InteractableObject_SingleState
     public float resetTime;
     public float resetDelay;
 
+    Coroutine reset;
+
     /// <summary>
     /// The parent's animator replaces this object's own animator, so the ballista plays its use and
     /// reset animations.
@@ -20,8 +22,8 @@ public class IntObj_BallistaWeapon : InteractableObject_SingleState
     public override void OnInteract()
     {
         base.OnInteract();
-        StopCoroutine(resetCountdown());
-        StartCoroutine(resetCountdown());
+        if (reset != null) StopCoroutine(reset);
+        reset = StartCoroutine(resetCountdown());
     }
 
     private IEnumerator resetCountdown()

@@ -21,15 +21,15 @@ public class IntObj_Controller_InteractTime : InteractableObject_InteractTime_Mu
 
     private IEnumerator triggerObjects()
     {
-        // Unlike IntObj_Controller, a target with no Controllable in its children is not checked
-        // here before it is called.
+        // As in IntObj_Controller, a target with no Controllable in its children is skipped.
         foreach (ControlledObject co in controlledObjects)
         {
             Controllable controllable = null;
             if (co.controlledObject != null)
             {
                 controllable = co.controlledObject.GetComponentInChildren<Controllable>();
-                controllable.controlOn();
+                if (controllable != null)
+                    controllable.controlOn();
             }
         }
         if (selfDestruct)

@@ -48,7 +48,8 @@ public class IntObj_DaggerThrow : InteractableObject_SingleState
     {
         if (helperObject != null)
         {
-            Destroy(helperObject);
+            // Hidden rather than destroyed, so the next stun can place it again.
+            helperObject.SetActive(false);
         }
     }
 }

@@ -56,7 +56,7 @@ public class IntObj_Painting : InteractableObject_SingleState
         Rigidbody2D rigid_body = painting.GetComponent<Rigidbody2D>();
         if (rigid_body == null) { yield break; }
         // Checks every physics step until the painting stops moving.
-        while (!rigid_body.isMoving(0))
+        while (rigid_body.isMoving(0))
         {
             yield return new WaitForSeconds(Time.fixedDeltaTime);
         }

@@ -27,14 +27,14 @@ public class IntObj_Warp : InteractableObject_SingleState, Controllable
 
     IEnumerator warp(Transform warper) 
     {
-        Entity.freezeAllEntities(true);
+        var frozen = Entity.freezeAllEntities(true);
 
         yield return UIColorOverlay.crossFade(Color.black.transparent(), Color.black, fadeTime);
         // Casting to Vector2 sets the player's z to 0.
         warper.position = (Vector2)linkedLocation.transform.position;
         yield return UIColorOverlay.fadeTo(new Color(0, 0, 0, 0), fadeTime);
 
-        Entity.freezeAllEntities(false);
+        Entity.freezeAllEntities(frozen, false);
     }
 
     public override void controlOn()

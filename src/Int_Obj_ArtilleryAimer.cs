@@ -22,9 +22,9 @@ public class Int_Obj_ArtilleryAimer : InteractableObject_UseState
 
             // Keep within our limits!
             if (t.localRotation.z > getMaxAngle().z)
-                t.rotation = getMaxAngle();
+                t.localRotation = getMaxAngle();
             else if (t.localRotation.z < getMinAngle().z)
-                t.rotation = getMinAngle();
+                t.localRotation = getMinAngle();
         }
     }
     

@@ -141,7 +141,7 @@ public class LevelCompleteSequence : MonoBehaviour {
             timesDetectedStat.valueText.gameObject.SetActive(true);
             timesDetectedStat.valueText.text = "0";
             // The fade is not awaited, so it runs alongside the following one second wait.
-            Phaser.phase(new Phaser.GraphicColorPhaser(timesDetectedStat.valueText), statCountColor, originalColor, STAT_COLORFADE_TIME);
+            Phaser.phase(this, new Phaser.GraphicColorPhaser(timesDetectedStat.valueText), statCountColor, originalColor, STAT_COLORFADE_TIME);
 
             soundKit.Play(4);
             timesDetectedStat.bonus.SetActive(true);
@@ -161,7 +161,7 @@ public class LevelCompleteSequence : MonoBehaviour {
             Color originalColor = deathsStat.valueText.color;
             deathsStat.valueText.gameObject.SetActive(true);
             deathsStat.valueText.text = "0";
-            Phaser.phase(new Phaser.GraphicColorPhaser(deathsStat.valueText), statCountColor, originalColor, STAT_COLORFADE_TIME);
+            Phaser.phase(this, new Phaser.GraphicColorPhaser(deathsStat.valueText), statCountColor, originalColor, STAT_COLORFADE_TIME);
 
             soundKit.Play(4);
             deathsStat.bonus.SetActive(true);
@@ -230,8 +230,8 @@ public class LevelCompleteSequence : MonoBehaviour {
     string getPlayerRank() {
         // The score is the average of the time ratio, capped at 1, and the gold fraction. For
         // example, par 120 and clear 150 give 0.8; gold 30/40 gives 0.75; the average is 0.775.
-        // Two detections make it 0.775 × 0.98² ≈ 0.744.
-        float score = (Mathf.Min(clearTimePar / clearTime, 1) + ((float)goldFound / levelGold)) / 2;
+        // Two detections make it 0.775 × 0.98² ≈ 0.744. A level without gold counts as all found.
+        float score = (Mathf.Min(clearTimePar / clearTime, 1) + (levelGold > 0 ? (float)goldFound / levelGold : 1)) / 2;
 
         for(int i = 0; i < timesDetected; i++) { score *= 1 - DETECTION_PENALTY; }
         for(int i = 0; i < deaths; i++) { score *= 1 - DEATH_PENALTY; }

@@ -125,7 +125,7 @@ public class LinearTargeting : ProjectileTargeting {
   }
 
   private void setLineByAngle(float angle, float dist) {
-    theLine.endPoint = new Vector2(theLine.Origin.x + Mathf.Cos(angle) * (dist / 2), theLine.Origin.y + Mathf.Sin(angle) * (dist / 2));
+    theLine.endPoint = new Vector2(theLine.Origin.x + Mathf.Cos(angle) * dist, theLine.Origin.y + Mathf.Sin(angle) * dist);
   }
 
   private float targetKeyboardAngle() {

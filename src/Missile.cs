@@ -22,6 +22,8 @@ public class Missile : MonoBehaviour
         rigid_body = GetComponent<Rigidbody2D>();
         missileCollider = GetComponent<Collider2D>();
         normalGravity = rigid_body.gravityScale;
+        // A launcher that hands no source leaves the missile as its own source.
+        source = gameObject;
         // Gravity stays off until gravityDelay ends. OnPhysics then restores the original value.
         rigid_body.gravityScale = 0f;
         gravityDelay.startTimer();
@@ -79,7 +81,8 @@ public class Missile : MonoBehaviour
             damage.position = rigid_body.worldCenterOfMass;
             vul.takeDamage(damage, source);
 
-            if (selfDestructs)
+            // Already dead if it died on contact above, so it dies only once.
+            if (selfDestructs && !destroyOnTerrain)
             {
                 OnDeath();
                 Destroy(this.gameObject);

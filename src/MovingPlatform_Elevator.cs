@@ -15,7 +15,7 @@ public class MovingPlatform_Elevator : MovingPlatform
     {
 
         // Moves whenever activated, whatever startsOn says.
-        isMoving = !startsOn;
+        isMoving = true;
     }
 
     public override void controlOff()

@@ -29,7 +29,9 @@ public class Nicodemus_Shield : MonoBehaviour, DMonitor
 
 	public void addPowerSource(GameObject g)
 	{
-		powerSources.Add(g);
+		// A source listed in the inspector also registers itself on enable; it counts once.
+		if (!powerSources.Contains(g))
+			powerSources.Add(g);
 		enableAll(true);
 	}
 

@@ -115,8 +115,9 @@ public class SoundEffect {
 
         // Spawn a noise object if needed.
         if (alertRadius > 0) {
+            // Spawned at the holder: Noise.Start moves it by the offset.
             GameObject noise = Object.Instantiate(
-                SFX_Controller.master.noisePrefab, newPosition, Quaternion.identity
+                SFX_Controller.master.noisePrefab, attachedTo.position, Quaternion.identity
             ) as GameObject;
 
             noise.GetComponent<Noise>().initialize(alertLevel, alertRadius, offset);

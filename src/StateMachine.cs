@@ -85,14 +85,15 @@ public class StateMachine
             return;
         }
 
-        // OnEnter fires once per push or pop, from whichever of Update or FixedUpdate runs first.
-        if (enter)
+        // OnEnter fires once per push or pop, from whichever of Update or FixedUpdate runs first;
+        // the flag is cleared first, so an OnEnter that pushes or pops has the new top entered too.
+        while (enter && !IsEmpty)
         {
-            ActiveState.OnEnter();
             enter = false;
+            ActiveState.OnEnter();
         }
 
-        ActiveState.OnUpdate();
+        if (!IsEmpty) ActiveState.OnUpdate();
     }
 
     public void FixedUpdate()
@@ -102,13 +103,13 @@ public class StateMachine
             return;
         }
 
-        if (enter)
+        while (enter && !IsEmpty)
         {
-            ActiveState.OnEnter();
             enter = false;
+            ActiveState.OnEnter();
         }
 
-        ActiveState.OnFixedUpdate();
+        if (!IsEmpty) ActiveState.OnFixedUpdate();
     }
 
     public IState ActiveState

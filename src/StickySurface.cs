@@ -45,8 +45,8 @@ public class StickySurface : MonoBehaviour
 
     private void FixedUpdate()
     {
-        // Movement since the last LateUpdate, so residents are moved by the same delta as the
-        // surface.
+        // Movement since the last physics step (or LateUpdate), so residents are moved by the same
+        // delta as the surface.
         Vector3 movement = transform.position - lastPosition;
         if (movement.magnitude > 0)
         {
@@ -55,6 +55,7 @@ public class StickySurface : MonoBehaviour
                 rigid.transform.Translate(movement, Space.World);
             }
         }
+        lastPosition = transform.position;
     }
 
     private void LateUpdate()

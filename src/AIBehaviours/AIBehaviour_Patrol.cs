@@ -117,7 +117,7 @@ namespace AIBehaviours
 		{
 			foreach (AIPatrolPoint p in patrolPoints) {
 				if (!p.lookScan.isEmpty ()) {
-					p.lookScan.initialize (targetIndex);
+					p.lookScan.initialize (0);
 				}
 			}
 		}

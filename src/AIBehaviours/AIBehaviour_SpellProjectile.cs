@@ -31,7 +31,7 @@ namespace AIBehaviours
 		public override void OnUpdate()
 		{
 			base.OnUpdate ();
-			AI.faceTowards (target.worldCenterOfMass);
+			if (target != null) AI.faceTowards (target.worldCenterOfMass);
 		}
 
 		protected override void OnCast()
@@ -39,7 +39,7 @@ namespace AIBehaviours
 			// Spreads missiles evenly around the aim line: 3 missiles 10 degrees apart span -10, 0
 			// and +10.
 			float totalWidth = angleDifference * (numMissiles - 1);
-			float startAngle = Utils.lineAngle (castPoint.position, target.worldCenterOfMass) - (totalWidth / 2);
+			float startAngle = (target == null ? 0 : Utils.lineAngle (castPoint.position, target.worldCenterOfMass)) - (totalWidth / 2);
 			for (int i = 0; i < numMissiles; i++) {
 				Quaternion rotation = target == null ? Quaternion.identity : Quaternion.Euler (0, 0, startAngle + angleDifference * i);
 				GameObject newMissile = Instantiate (missile, castPoint.position, rotation) as GameObject;

@@ -28,8 +28,9 @@ namespace AIBehaviours
     	protected override void OnCast() {
 
     		// With no locations the summon appears on the caster; once every location is taken
-    		// getNextLocation returns null.
+    		// getNextLocation returns null and nothing is summoned.
     		Transform location = (locations.Length < 1) ? AI.transform : getNextLocation();
+    		if (location == null) return;
 
     		// Create Summon
             GameObject obj = Instantiate(summoned, location.position, Quaternion.identity) as GameObject;

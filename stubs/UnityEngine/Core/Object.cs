@@ -99,6 +99,7 @@ namespace UnityEngine
         }
 
         static bool IsList(Type t) { return t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>); }
+        static bool IsSerializableStruct(Type t) { return t.IsValueType && !t.IsPrimitive && !t.IsEnum && !IsEngineType(t) && t.IsDefined(typeof(SerializableAttribute), false); }
 
         internal static object NewInstance(Type t)
         {
@@ -108,7 +109,7 @@ namespace UnityEngine
         }
 
         /// <summary>A field Unity serializes is never null on a new object: strings are empty, arrays and
-        /// lists empty, [Serializable] classes made (scene data would fill them).</summary>
+        /// lists empty, [Serializable] classes made, [Serializable] structs filled alike (scene data would fill them).</summary>
         internal static void FillDefaults(object target, int depth = 0)
         {
             if (depth > 7 || target == null) return;
@@ -116,6 +117,7 @@ namespace UnityEngine
             if (IsEngineType(type) && target is Object) return;
             foreach (FieldInfo f in depth == 0 ? SerializedFields(type) : DataFields(type))
             {
+                if (IsSerializableStruct(f.FieldType)) { object boxed = f.GetValue(target); FillDefaults(boxed, depth + 1); f.SetValue(target, boxed); continue; }
                 if (f.GetValue(target) != null || f.FieldType.IsValueType) continue;
                 Type ft = f.FieldType;
                 if (ft == typeof(string)) f.SetValue(target, "");

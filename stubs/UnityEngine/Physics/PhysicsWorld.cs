@@ -285,17 +285,19 @@ namespace UnityEngine
         static void UpdateContacts()
         {
             var now = new Dictionary<long, Contact>();
-            NearPairs(ContactOffset, (x, y) =>
+            NearPairs(impacts.Count > 0 ? 0.5f : ContactOffset, (x, y) =>
             {
                 Col a = x.body != null ? x : y, o = a == x ? y : x;
                 if (a.body == null) return;
                 bool trigger = a.c.isTrigger || o.c.isTrigger;
                 if (!trigger && !a.body.rb.IsDynamic && (o.body == null || !o.body.rb.IsDynamic) || !Collides(a, o)) return;
                 float depth = Geometry.Penetration(a.s, o.s, out Vector2 n);
-                if (depth < (trigger ? -1e-5f : -ContactOffset)) return;
+                long key = PairKey(a.c, o.c);
+                // A pair that met during the step still touches, though a push moved them apart since
+                // (bodies move one after another here, together in Unity).
+                if (depth < (trigger ? -1e-5f : -ContactOffset) && (trigger || !impacts.ContainsKey(key))) return;
                 bool aFirst = a.c.GetInstanceID() < o.c.GetInstanceID();
                 Col first = aFirst ? a : o, second = aFirst ? o : a;
-                long key = PairKey(a.c, o.c);
                 var contact = new Contact { a = first.c, b = second.c, ra = first.rb, rb = second.rb, trigger = trigger };
                 if (!trigger)
                 {
