@@ -16,30 +16,9 @@ public static partial class Scene
     public static Player Stage(Vector3 spawn, int levelGold = 0)
     {
         MainCamera();
-        GameObject data = Make("DataManager", Vector3.zero);
-        data.AddComponent<DataManager>().enableHotkeys = true;
-        data.SetActive(true);
-        GameObject go = Make("LevelManager", Vector3.zero);
-        go.AddComponent<InputManager>();
-        Saveable(go, "LevelManager", false, true);
-        go.AddComponent<LevelManager>().levelGold = levelGold;
-        var mixer = new AudioMixer("Master");
-        go.AddComponent<MasterAudioController>().masterMixer = new AudioMixerGroup(mixer, "Master");
-        SFX_Controller sfx = go.AddComponent<SFX_Controller>();
-        sfx.SFX_mixer = new AudioMixerGroup(mixer, "SFX");
-        sfx.noisePrefab = Resources.Load<GameObject>("Effects/Noise");
-        string[] tracks = { "Background", "Cinematic", "Cinematic2", "Credits", "Death" };
-        var music = new MusicController.Music[tracks.Length];
-        for (int i = 0; i < tracks.Length; i++) music[i] = new MusicController.Music { name = tracks[i], source = go.AddComponent<AudioSource>(), fadeInTime = 1f, fadeOutTime = 1f };
-        MusicController musicController = go.AddComponent<MusicController>();
-        musicController.musicMixer = new AudioMixerGroup(mixer, "Music");
-        musicController.sceneMusic = music;
-        go.SetActive(true);
+        Managers(levelGold);
         Hud();
         Abilities();
-        GameObject inventory = Make("PlayerInventory", Vector3.zero);
-        inventory.AddComponent<PlayerInventory>();
-        inventory.SetActive(true);
         Solid("Floor", new Vector3(0f, -0.5f, 0f), 60f, 1f);
         return Player(spawn);
     }

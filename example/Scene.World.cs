@@ -226,7 +226,7 @@ public static partial class Scene
         return kit;
     }
 
-    /// <summary>The level's music: a controller of its own mixer group, one looping source per track.</summary>
+    /// <summary>The level's music: a controller of its own mixer group, one looping source per track; the first plays on awake.</summary>
     public static MusicController Music(params string[] tracks)
     {
         GameObject go = Make("Music", Vector3.zero);
@@ -236,6 +236,7 @@ public static partial class Scene
             AudioSource source = Make("Track " + tracks[i], Vector3.zero, go.transform).AddComponent<AudioSource>();
             source.clip = Clip(tracks[i], 60f);
             source.loop = true;
+            source.playOnAwake = i == 0;
             list[i] = new MusicController.Music { name = tracks[i], source = source, fadeInTime = 1f, fadeOutTime = 1f };
         }
         MusicController music = go.AddComponent<MusicController>();

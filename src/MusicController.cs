@@ -262,10 +262,8 @@ public class MusicController : MonoBehaviour
 
     public void FadeIn(string name)
     {
-        // Null if no track has that name; the music then plays on unchanged.
+        // Null if no track has that name, and the call below would then throw.
         Music newMusic = findMusic(name);
-        if (newMusic == null)
-            return;
 
         // The new track is in sceneMusic and would get a fade-out as well, but its FadeIN after
         // this replaces that fade.

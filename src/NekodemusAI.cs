@@ -42,8 +42,7 @@ public class NekodemusAI : StateBasedAI {
         controlEnabled = false;
         // An infinite stun keeps the dying boss from acting during the cinematic.
         stunTimer.startTimer(Mathf.Infinity);
-        // A level may have no music playing.
-        if (MusicController.Playing != null) MusicController.Playing.stop();
+        MusicController.Playing.stop();
 
         StartCoroutine (deathZoom(0.25f, 6f));
 		yield return deathblowEffect (4f);

@@ -1,4 +1,3 @@
-using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -38,17 +37,7 @@ public class UIStealthOverlay : MonoBehaviour {
             overlay.color = target;
             return;
         }
-        StartCoroutine(fade(overlay.color, target));
-    }
-
-    private IEnumerator fade (Color from, Color to) {
-        float elapsed = 0f;
-        while (elapsed < fadeTime) {
-            overlay.color = Color.Lerp(from, to, elapsed / fadeTime);
-            yield return null;
-            elapsed += Time.unscaledDeltaTime;
-        }
-        overlay.color = to;
+        Phaser.phase(this, new Phaser.GraphicColorPhaser(overlay), overlay.color, target, fadeTime);
     }
 
     private Color HiddenColor {

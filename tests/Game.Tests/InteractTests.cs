@@ -12,7 +12,7 @@ public class InteractTests
 
     void Load(Action build = null)
     {
-        World.Load(() => { World.Level(); inventory = Scene.Inventory(); player = Scene.Player(new Vector3(0f, 1f, 0f)); if (build != null) build(); });
+        World.Load(() => { World.Level(); inventory = PlayerInventory.master; player = Scene.Player(new Vector3(0f, 1f, 0f)); if (build != null) build(); });
         Host.Seconds(0.3f);
     }
 
@@ -332,7 +332,7 @@ public class InteractTests
         PlayerInventory kept = inventory;
         SceneManager.LoadScene(0);
         Host.Frames(2);
-        Assert.True(kept == PlayerInventory.master && inventory == null);
+        Assert.True(kept == PlayerInventory.master);
         Assert.Equal(40, PlayerInventory.master.Gold);
         Assert.True(PlayerInventory.master.hasItem("Stairwell Key"));
         Assert.Equal("40", UI_LootCounter.main.GetComponent<Text>().text);

@@ -29,6 +29,9 @@ namespace UnityEngine
         public bool bypassListenerEffects { get; set; }
         public bool bypassReverbZones { get; set; }
 
+        public bool playOnAwake { get; set; } = true;
+        internal override void OnEngineEnable() { if (playOnAwake) Play(); }
+
         public bool isPlaying { get { return playing && !paused && enabled && gameObject.activeInHierarchy; } }
         /// <summary>Playback position in seconds.</summary>
         public float time

@@ -67,8 +67,12 @@ namespace UnityEngine
             {
                 enabledCalled = true;
                 Messages.Invoke(this, "OnEnable");
+                OnEngineEnable();
             }
         }
+
+        /// <summary>An engine component's own work when it becomes enabled (an AudioSource's playOnAwake).</summary>
+        internal virtual void OnEngineEnable() { }
 
         internal void Sleep(bool deactivated = true)
         {

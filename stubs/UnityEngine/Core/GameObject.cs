@@ -65,14 +65,22 @@ namespace UnityEngine
             if (value && activeInHierarchy) Activate(true);
         }
 
-        /// <summary>Sends Awake/OnEnable (or OnDisable, and stops coroutines) through this hierarchy.</summary>
+        /// <summary>Sends Awake/OnEnable (or OnDisable, and stops coroutines) through this hierarchy. Engine
+        /// components wake before scripts, as in Unity (an AudioSource plays on awake before any Awake).</summary>
         internal void Activate(bool on)
         {
             if (on && !activeInHierarchy) return;
-            foreach (Component c in components.ToArray())
-                if (c is Behaviour b) { if (on) b.Wake(); else b.Sleep(); }
-            foreach (Transform child in transform_.children.ToArray())
-                if (child.gameObject.activeSelf_) child.gameObject.Activate(on);
+            var list = new List<Behaviour>();
+            Collect(list);
+            foreach (bool scripts in new[] { false, true })
+                foreach (Behaviour b in list)
+                    if (b is MonoBehaviour == scripts) { if (!on) b.Sleep(); else if (b.gameObject_.activeInHierarchy) b.Wake(); }
+        }
+
+        void Collect(List<Behaviour> list)
+        {
+            foreach (Component c in components) if (c is Behaviour b) list.Add(b);
+            foreach (Transform child in transform_.children) if (child.gameObject.activeSelf_) child.gameObject.Collect(list);
         }
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
