@@ -62,8 +62,6 @@ public static partial class Scene
     /// hear the clips' castSpell.</summary>
     public static NekodemusAI Boss(Vector3 at, Cinematic deathCinematic, Vector3[] gemSpots, Vector3[] teleportPoints)
     {
-        // The project's collision matrix: a volley's missiles, cast from one point, pass through each other.
-        Physics2D.IgnoreLayerCollision(LayerMask.NameToLayer("Missile"), LayerMask.NameToLayer("Missile"));
         GameObject go = Body("Nicodemus", at, "NPC", "Attack");
         go.AddComponent<Probe>();
         NekodemusAI boss = go.AddComponent<NekodemusAI>();

@@ -146,9 +146,9 @@ public static partial class Scene
     /// <summary>Foreground (a wall with sprite tiles) that fades to alpha while the player is behind it.</summary>
     public static SeeBehind Foreground(Vector3 at, float w, float h, float alpha, bool oneShot = false)
     {
-        GameObject go = Make("Foreground", at, null, "Doodads");
+        GameObject go = Make("Foreground", at);
         Box(go, w, h, true);
-        for (int i = 0; i < 2; i++) Make("Tile" + i, new Vector3(i - 0.5f, 0f, 0f), go.transform, "Doodads").AddComponent<SpriteRenderer>();
+        for (int i = 0; i < 2; i++) Make("Tile" + i, new Vector3(i - 0.5f, 0f, 0f), go.transform).AddComponent<SpriteRenderer>();
         SeeBehind see = go.AddComponent<SeeBehind>();
         see.alpha = alpha;
         see.fadeTime = 0.2f;
@@ -184,7 +184,7 @@ public static partial class Scene
     /// <summary>A trigger zone whose enter and exit are forwarded to the given behaviours (CollisionSentinel).</summary>
     public static CollisionSentinel Sentinel(Vector3 at, float w, float h, params MonoBehaviour[] notified)
     {
-        GameObject go = Make("Sentinel", at, null, "Doodads");
+        GameObject go = Make("Sentinel", at);
         Box(go, w, h, true);
         CollisionSentinel sentinel = go.AddComponent<CollisionSentinel>();
         sentinel.notified = notified;

@@ -119,7 +119,7 @@ public static partial class Scene
         return go.AddComponent<Text>();
     }
 
-    /// <summary>The level-complete screen: one row per statistic, inactive until the level ends.</summary>
+    /// <summary>The level-complete screen: one row per statistic and a Continue button, inactive until the level ends.</summary>
     public static LevelCompleteSequence LevelComplete(float clearTimePar)
     {
         GameObject go = Make("LevelComplete", Vector3.zero);
@@ -142,6 +142,7 @@ public static partial class Scene
         for (int i = 0; i < clips.Length; i++) clips[i] = new SoundEffect { name = "stat" + i, soundEffectClips = new[] { AudioClip.Create("stat" + i, 4410, 1, 44100, false) } };
         seq.Set("animator", go.AddComponent<Animator>()).Set("statCountLoop", go.AddComponent<AudioSource>())
             .Set("soundKit", go.AddComponent<SoundKit>().Set("library", clips));
+        Make("Continue", Vector3.zero, go.transform).AddComponent<Button>().onClick.AddListener(seq.endSequence);
         LevelManager.current.levelCompleteSequence = seq;
         return seq;
     }

@@ -47,12 +47,32 @@ namespace UnityEngine
         static readonly List<AnchoredJoint2D> joints = new List<AnchoredJoint2D>();
         static int stepCount;
 
+        static Physics2D() { LoadLayerSettings(); }
+
         internal static void Reset()
         {
             gravity = DefaultGravity;
             ignoredPairs.Clear();
             Array.Clear(ignoredLayers, 0, ignoredLayers.Length);
+            LoadLayerSettings();
             contacts.Clear();
+        }
+
+        /// <summary>The project's layer collision matrix: ProjectSettings/Physics2DSettings.asset, copied
+        /// beside the game's assembly, lists the layer pairs that do not collide.</summary>
+        static void LoadLayerSettings()
+        {
+            string file = System.IO.Path.Combine(AppContext.BaseDirectory, "ProjectSettings", "Physics2DSettings.asset");
+            if (!System.IO.File.Exists(file)) return;
+            bool inList = false;
+            foreach (string line in System.IO.File.ReadAllLines(file))
+            {
+                string t = line.Trim();
+                if (t.EndsWith(":")) { inList = t == "ignoredLayerPairs:"; continue; }
+                if (!inList || !t.StartsWith("-")) continue;
+                string[] pair = t.TrimStart('-').Split(',');
+                IgnoreLayerCollision(LayerMask.NameToLayer(pair[0].Trim()), LayerMask.NameToLayer(pair[1].Trim()));
+            }
         }
 
         internal static void Step(float dt)
