@@ -103,16 +103,6 @@ public static partial class Scene
         return null;
     }
 
-    /// <summary>A floor patch of the given type (its FloorEffects names the footstep sound).</summary>
-    public static GameObject Floor(Vector3 at, float w, FloorEffects.FloorType type)
-    {
-        GameObject go = Make("Floor_" + type, at, null, "Ground");
-        Box(go, w, 1f);
-        go.AddComponent<FloorEffects>().floorType = type;
-        go.SetActive(true);
-        return go;
-    }
-
     /// <summary>A cloud of smoke: a trigger on the Smoke layer that blocks sight.</summary>
     public static GameObject Smoke(Vector3 at, float w, float h)
     {

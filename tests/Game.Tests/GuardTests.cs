@@ -112,7 +112,7 @@ public class GuardTests
     {
         Load(() =>
         {
-            Scene.Floor(new Vector3(0f, -0.4f, 0f), 3f, FloorEffects.FloorType.Creaky);
+            Scene.Floor(new Vector3(0f, -0.4f, 0f), 3f, 1f, FloorEffects.FloorType.Creaky);
             guard = Scene.Guard(new Vector3(-8f, 1f, 0f), new Vector3(-8f, 1f, 0f)).Alert();
             guard.faceDirection(-1f);
         });
@@ -303,7 +303,7 @@ public class GuardTests
     {
         Load(() =>
         {
-            Scene.Floor(new Vector3(0f, -0.4f, 0f), 3f, FloorEffects.FloorType.Creaky);
+            Scene.Floor(new Vector3(0f, -0.4f, 0f), 3f, 1f, FloorEffects.FloorType.Creaky);
             Scene.Smoke(new Vector3(1.5f, 2f, 0f), 1f, 4f);
             guard = Scene.Guard(new Vector3(4.3f, 1f, 0f), new Vector3(4.3f, 1f, 0f)).Alert();
             guard.faceDirection(-1f);
@@ -321,7 +321,7 @@ public class GuardTests
         GuardAI behindWall = null;
         Load(() =>
         {
-            Scene.Floor(new Vector3(0f, -0.4f, 0f), 3f, FloorEffects.FloorType.Creaky);
+            Scene.Floor(new Vector3(0f, -0.4f, 0f), 3f, 1f, FloorEffects.FloorType.Creaky);
             guard = Scene.Guard(new Vector3(-8f, 1f, 0f), new Vector3(-8f, 1f, 0f)).Alert();
             guard.faceDirection(-1f);
             Scene.Solid("Wall", new Vector3(4f, 2f, 0f), 1f, 4f);
