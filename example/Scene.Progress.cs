@@ -257,6 +257,41 @@ public static partial class Scene
         return c;
     }
 
+    /// <summary>
+    /// The scene with Nekodemus, played by the region's "Play" once three Shadow Scrolls are held:
+    /// he takes a scroll from Molachai and leaves; Molachai drops the Stairwell Key.
+    /// </summary>
+    public static Cinematic_Molachai_3Scrolls ThreeScrolls(Vector3 trigger)
+    {
+        GameObject go = Make("Cinematic_Molachai_3Scrolls", Vector3.zero);
+        var c = go.AddComponent<Cinematic_Molachai_3Scrolls>();
+        c.molachai = Npc("Molachai", new Vector3(10f, 1f, 0f));
+        c.nekodemus = Npc("Nekodemus", new Vector3(14f, 1f, 0f));
+        c.nekodemus.gameObject.SetActive(false);
+        c.molachaiStart = Mark("MolachaiStart", new Vector3(10f, 1f, 0f));
+        c.playerStart = Mark("PlayerStart", new Vector3(4f, 1f, 0f));
+        c.playerWalk = new[] { Mark("PlayerWalk0", new Vector3(6f, 1f, 0f)), Mark("PlayerWalk1", new Vector3(7f, 1f, 0f)) };
+        c.cams = Shots(2);
+        c.dialogue = Lines("Nekodemus", 11);
+        c.sounds = new[] { go.AddComponent<AudioSource>(), go.AddComponent<AudioSource>(), go.AddComponent<AudioSource>() };
+        GameObject effect = Resources.Load<GameObject>("Effects/Effect");
+        c.spellEffects = new[] { effect, effect };
+        c.shadowScroll = Resources.Load<GameObject>("Items/Shadow Scroll");
+        c.droppedKey = Resources.Load<GameObject>("Items/Stairwell Key");
+        c.disabled = Mark("Before", Vector3.zero).gameObject;
+        c.enabled = Mark("After", Vector3.zero).gameObject;
+        c.enabled.SetActive(false);
+        go.SetActive(true);
+
+        GameObject region = Make("CinematicTrigger", trigger);
+        Box(region, 1f, 3f, true);
+        TriggerRegion t = region.AddComponent<TriggerRegion>();
+        t.collisionLayers = LayerMask.GetMask("Player");
+        t.triggeredObjects = new[] { new TriggeredObject { triggeredObject = go, calledFunctionOn = new[] { new CalledFunction { calledFunction = "Play", requiredScriptType = "" } }, calledFunctionOff = new CalledFunction[0] } };
+        region.SetActive(true);
+        return c;
+    }
+
     /// <summary>The last scene: it plays on its own, rolls the credits and goes back to scene 0.</summary>
     public static Cinematic_Outro Outro()
     {

@@ -318,6 +318,26 @@ public class ProgressTests : IDisposable
     }
 
     [Fact]
+    public void ThreeScrollsCinematicPlaysOnlyWithThreeScrollsAndLeavesTheKey()
+    {
+        Cinematic_Molachai_3Scrolls scene = null;
+        Load(() => scene = Scene.ThreeScrolls(new Vector3(2f, 1f, 0f)));
+        Assert.Null(scene.Play());
+        for (int i = 0; i < 3; i++) PlayerInventory.master.addItem(new InventoryItem("Shadow Scroll"));
+        Input.SetAxis("Horizontal", 1f);
+        Until(() => Cinematic.CinematicMode, 3f);
+        Input.SetAxis("Horizontal", 0f);
+        for (int i = 0; i < 400 && Cinematic.CinematicMode; i++) { Press("Submit"); Host.Seconds(0.2f); }
+        Assert.False(Cinematic.CinematicMode);
+        Assert.True(player.IsControllable);
+        Assert.True(scene.nekodemus == null);
+        Assert.True(PlayerInventory.master.hasItem("Stairwell Key"));
+        Assert.True(scene.enabled.activeSelf && !scene.disabled.activeSelf);
+        Assert.Equal("- Stop Nekodemus", UI_Objectives.Instance.objectives["main"].descriptionText.text);
+        World.NoErrors();
+    }
+
+    [Fact]
     public void OutroRollsTheCreditsAndReturnsToTheFirstScene()
     {
         Cinematic_Outro outro = null;
