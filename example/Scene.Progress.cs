@@ -228,6 +228,17 @@ public static partial class Scene
         return lines;
     }
 
+    /// <summary>A trigger region that sends "Play" to the cinematic when the player walks in.</summary>
+    static void PlayOnEnter(GameObject cinematic, Vector3 at)
+    {
+        GameObject region = Make("CinematicTrigger", at);
+        Box(region, 1f, 3f, true);
+        TriggerRegion t = region.AddComponent<TriggerRegion>();
+        t.collisionLayers = LayerMask.GetMask("Player");
+        t.triggeredObjects = new[] { new TriggeredObject { triggeredObject = cinematic, calledFunctionOn = new[] { new CalledFunction { calledFunction = "Play", requiredScriptType = "" } }, calledFunctionOff = new CalledFunction[0] } };
+        region.SetActive(true);
+    }
+
     /// <summary>
     /// The meeting with Molachai, played when the player walks into its trigger region: Molachai
     /// and the player walk to their marks between twenty lines of dialogue.
@@ -247,13 +258,7 @@ public static partial class Scene
         SpeechBubble bubble = Resources.Load<GameObject>("Progress/SpeechBubble").GetComponent<SpeechBubble>();
         c.speechBubbles = new[] { bubble, bubble };
         go.SetActive(true);
-
-        GameObject region = Make("CinematicTrigger", trigger);
-        Box(region, 1f, 3f, true);
-        TriggerRegion t = region.AddComponent<TriggerRegion>();
-        t.collisionLayers = LayerMask.GetMask("Player");
-        t.triggeredObjects = new[] { new TriggeredObject { triggeredObject = go, calledFunctionOn = new[] { new CalledFunction { calledFunction = "Play", requiredScriptType = "" } }, calledFunctionOff = new CalledFunction[0] } };
-        region.SetActive(true);
+        PlayOnEnter(go, trigger);
         return c;
     }
 
@@ -282,13 +287,7 @@ public static partial class Scene
         c.enabled = Mark("After", Vector3.zero).gameObject;
         c.enabled.SetActive(false);
         go.SetActive(true);
-
-        GameObject region = Make("CinematicTrigger", trigger);
-        Box(region, 1f, 3f, true);
-        TriggerRegion t = region.AddComponent<TriggerRegion>();
-        t.collisionLayers = LayerMask.GetMask("Player");
-        t.triggeredObjects = new[] { new TriggeredObject { triggeredObject = go, calledFunctionOn = new[] { new CalledFunction { calledFunction = "Play", requiredScriptType = "" } }, calledFunctionOff = new CalledFunction[0] } };
-        region.SetActive(true);
+        PlayOnEnter(go, trigger);
         return c;
     }
 
