@@ -12,12 +12,14 @@ public static class Program
     static GuardAI guard;
     static IntObj_Door_SingleState door;
     static MovingPlatform lift;
+    static Objective objective;
 
     public static void Build()
     {
         Scene.MainCamera();
         Scene.Managers();
         Scene.Hud();
+        objective = Scene.ListedObjective("main", "- Find the lift", 1);
         Scene.AllAbilities();
         Scene.Solid("Floor", new Vector3(0f, -0.5f, 0f), 60f, 1f);
         Scene.Solid("Wall", new Vector3(16f, 2f, 0f), 1f, 6f);
@@ -29,7 +31,7 @@ public static class Program
         door = Scene.ItemDoor(new Vector3(-7f, 1f, 0f), "Stairwell Key");
         Scene.SkillShop(new Vector3(-9f, 0.8f, 0f), 0, 500);
         lift = Scene.MovingPlatform<MovingPlatform>(new Vector3(3f, 3f, 0f), 2f, false, new Vector3(6f, 3f, 0f));
-        Scene.PressurePlate(new Vector3(2f, 0.2f, 0f), lift.gameObject);
+        Scene.PressurePlate(new Vector3(2f, 0.2f, 0f), lift.gameObject, Scene.ObjectiveStep("main", 1, "- Deal with the guard", 1).gameObject);
     }
 
     /// <summary>The next level: a door kept in the save, a checkpoint, and the portal that completes the level.</summary>
@@ -84,6 +86,7 @@ public static class Program
         SceneManager.Register(1, "Vault", BuildVault);
         SceneManager.LoadScene(0);
         Run("level loaded", 0.5f);
+        Console.WriteLine("  objective: " + objective.descriptionText.text + " " + objective.progressText.text);
 
         Walk(-1f, () => player.transform.position.x < -3.4f);
         Run("coin picked up", 0.3f);
@@ -103,7 +106,7 @@ public static class Program
 
         Walk(1f, () => player.transform.position.x > 2f);
         Run("on the pressure plate", 0.5f);
-        Console.WriteLine("  lift moving: " + (lift.transform.position.x > 3.1f));
+        Console.WriteLine("  lift moving: " + (lift.transform.position.x > 3.1f) + ", objective: " + objective.descriptionText.text + " " + objective.progressText.text);
         Walk(1f, () => player.transform.position.x > 5.5f);
         Press("Jump", "jump");
         Run("in the air", 0.3f);
