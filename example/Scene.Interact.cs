@@ -15,13 +15,15 @@ public static partial class Scene
         return inventory;
     }
 
-    /// <summary>An interactable on layer Interactables with the trigger the player stands in; setup fills it, then it wakes.</summary>
-    public static T Interactable<T>(string name, Vector3 at, Action<T> setup = null, float w = 1f, float h = 1.6f) where T : InteractableObject
+    /// <summary>An interactable on layer Interactables with the trigger the player stands in, kept in the save
+    /// under saveID if given; setup fills it, then it wakes.</summary>
+    public static T Interactable<T>(string name, Vector3 at, Action<T> setup = null, float w = 1f, float h = 1.6f, string saveID = null) where T : InteractableObject
     {
         GameObject go = Make(name, at, null, "Interactables");
         Box(go, w, h, true);
         go.AddComponent<SpriteRenderer>();
         go.AddComponent<Animator>();
+        if (saveID != null) Saveable(go, saveID, true, true);
         T obj = go.AddComponent<T>();
         if (setup != null) setup(obj);
         go.SetActive(true);

@@ -30,27 +30,11 @@ public static partial class Scene
     /// <summary>A one-shot interactable (a chest, a switch) on layer Interactables with its trigger.</summary>
     public static InteractableObject_SingleState Chest(Vector3 at, params GameObject[] loot)
     {
-        GameObject go = Make("Chest", at, null, "Interactables");
-        Box(go, 0.8f, 0.8f, true);
-        go.AddComponent<Animator>();
-        var chest = go.AddComponent<InteractableObject_SingleState>();
-        chest.animationTriggerName = "Open";
-        if (loot.Length > 0)
-            Make("Loot", Vector3.zero, go.transform).AddComponent<SpawnItems>().spawnedItems = loot;
-        go.SetActive(true);
-        return chest;
-    }
-
-    /// <summary>What a character drops when it dies: its items and gold, as a child SpawnItems_Character.</summary>
-    public static SpawnItems_Character Drops(Combatant c, int gold, params GameObject[] items)
-    {
-        GameObject go = Make("Drops", Vector3.zero, c.transform);
-        go.SetActive(false);
-        var drops = go.AddComponent<SpawnItems_Character>();
-        drops.goldValue = gold;
-        drops.spawnedItems = items;
-        drops.interval = 0f;
-        go.SetActive(true);
-        return drops;
+        return Interactable<InteractableObject_SingleState>("Chest", at, chest =>
+        {
+            chest.animationTriggerName = "Open";
+            if (loot.Length > 0)
+                Make("Loot", Vector3.zero, chest.transform).AddComponent<SpawnItems>().spawnedItems = loot;
+        }, 0.8f, 0.8f);
     }
 }

@@ -33,32 +33,18 @@ public static partial class Scene
         return sgo;
     }
 
-    /// <summary>Something the player uses where it stands (layer Interactables, a trigger); setup fills it, then it wakes.</summary>
-    public static T Usable<T>(string name, Vector3 at, Action<T> setup = null, string saveID = null) where T : InteractableObject
-    {
-        GameObject go = Make(name, at, null, "Interactables");
-        Box(go, 1f, 1.6f, true);
-        go.AddComponent<SpriteRenderer>();
-        go.AddComponent<Animator>();
-        if (saveID != null) Saveable(go, saveID, true, true);
-        T obj = go.AddComponent<T>();
-        if (setup != null) setup(obj);
-        go.SetActive(true);
-        return obj;
-    }
-
     /// <summary>A pair of warps: the first is live, its partner is switched on by the trip.</summary>
     public static IntObj_Warp Warps(Vector3 from, Vector3 to)
     {
-        IntObj_Warp there = Usable<IntObj_Warp>("WarpExit", to);
+        IntObj_Warp there = Interactable<IntObj_Warp>("WarpExit", to);
         there.enabled = false;
-        return there.linkedLocation = Usable<IntObj_Warp>("Warp", from, w => w.linkedLocation = there);
+        return there.linkedLocation = Interactable<IntObj_Warp>("Warp", from, w => w.linkedLocation = there);
     }
 
     /// <summary>A hold-to-use door to warpPoint, or, with a level, the way to it.</summary>
     public static T Portal<T>(Vector3 at, Vector2 warpPoint, int level = -1, string objective = null) where T : IntObj_PortalDoor
     {
-        return Usable<T>(typeof(T).Name, at, d =>
+        return Interactable<T>(typeof(T).Name, at, d =>
         {
             d.warpPoint = warpPoint;
             d.loadedLevel = level;
@@ -70,13 +56,13 @@ public static partial class Scene
 
     public static IntObj_CheckPoint CheckPoint(Vector3 at)
     {
-        IntObj_CheckPoint c = Usable<IntObj_CheckPoint>("CheckPoint", at, p =>
+        IntObj_CheckPoint c = Interactable<IntObj_CheckPoint>("CheckPoint", at, p =>
         {
             p.respawnPoint = Make("Respawn", new Vector3(0f, 0.5f, 0f), p.transform).transform;
             p.timeToActivate = 0.5f;
             p.UIBarScale = new Vector2(1f, 1f);
             p.offAnimation = "Off";
-        }, "CheckPoint");
+        }, saveID: "CheckPoint");
         return c;
     }
 
@@ -85,21 +71,21 @@ public static partial class Scene
     {
         GameObject leaf = Solid("DoorLeaf", at + new Vector3(-0.6f, 0f, 0f), 0.4f, 3f);
         leaf.AddComponent<SpriteRenderer>();
-        return Usable<IntObj_Door_SingleState>("Door", at, d =>
+        return Interactable<IntObj_Door_SingleState>("Door", at, d =>
         {
             d.doorComponent = leaf;
             d.animationTriggerName = "Open";
-        }, saveID);
+        }, saveID: saveID);
     }
 
     /// <summary>An item lying in the level; taking it removes it from the save.</summary>
     public static IntObj_InventoryItem Pickup(Vector3 at, string item, string saveID, string objectiveKey = "")
     {
-        return Usable<IntObj_InventoryItem>(item, at, i =>
+        return Interactable<IntObj_InventoryItem>(item, at, i =>
         {
             i.itemAdded = new InventoryItem(item);
             i.objectiveKey = objectiveKey;
-        }, saveID);
+        }, saveID: saveID);
     }
 
     /// <summary>Watches an object: when it goes (taken, broken, killed), the world is saved and the player sent to the spawn point.</summary>
@@ -160,7 +146,7 @@ public static partial class Scene
     /// <summary>A sign the player reads: its lines one box after another.</summary>
     public static IntObj_Dialog Sign(Vector3 at, params string[] lines)
     {
-        return Usable<IntObj_Dialog>("Sign", at, s =>
+        return Interactable<IntObj_Dialog>("Sign", at, s =>
         {
             s.dialog = new DialogText[lines.Length];
             for (int i = 0; i < lines.Length; i++) s.dialog[i] = Line(lines[i], s.transform);
@@ -170,7 +156,7 @@ public static partial class Scene
     /// <summary>A lever that sends controlOn to its targets.</summary>
     public static IntObj_Controller Lever(Vector3 at, params GameObject[] targets)
     {
-        return Usable<IntObj_Controller>("Lever", at, l =>
+        return Interactable<IntObj_Controller>("Lever", at, l =>
         {
             l.states = new[] { new InteractableObject_MultiState.InteractableObjectState { animationTriggerName = "Pull", interactCooldown = 0.2f } };
             l.controlledObjects = new ControlledObject[targets.Length];

@@ -205,7 +205,7 @@ public class PlayerJobsTests
     {
         GuardAI guard = null;
         SpawnItems_Character drops = null;
-        Load(() => { guard = Scene.Guard(new Vector3(5f, 1f, 0f), new Vector3(5f, 1f, 0f)); drops = Scene.Drops(guard, 31); });
+        Load(() => { guard = Scene.Guard(new Vector3(5f, 1f, 0f), new Vector3(5f, 1f, 0f)); drops = Scene.Purse(guard, 31); });
         guard.takeDamage(new Damage(5), player.gameObject);
         Host.Seconds(0.5f);
         Assert.True(guard.IsDead);

@@ -149,7 +149,7 @@ public class ProgressTests : IDisposable
     [Fact]
     public void F4ReadsBackWhatF3Wrote()
     {
-        Load(() => Scene.Usable<InteractableObject_SingleState>("Chest", new Vector3(0f, 1f, 0f), c => c.gameObject.AddComponent<SpawnCoins>().goldValue = 25));
+        Load(() => Scene.Interactable<InteractableObject_SingleState>("Chest", new Vector3(0f, 1f, 0f), c => c.gameObject.AddComponent<SpawnCoins>().goldValue = 25));
         Key(KeyCode.F3);
         Assert.True(DataManager.saveExists());
         Press("Interact");
@@ -167,7 +167,7 @@ public class ProgressTests : IDisposable
         LevelCompleteSequence seq = null;
         Load(() =>
         {
-            Scene.Usable<InteractableObject_SingleState>("Chest", new Vector3(0f, 1f, 0f), c => c.gameObject.AddComponent<SpawnCoins>().goldValue = 25);
+            Scene.Interactable<InteractableObject_SingleState>("Chest", new Vector3(0f, 1f, 0f), c => c.gameObject.AddComponent<SpawnCoins>().goldValue = 25);
             Scene.Portal<IntObj_PortalDoor>(new Vector3(4f, 1f, 0f), new Vector2(2f, 1f), 1);
             seq = Scene.LevelComplete(60f);
         });
