@@ -65,7 +65,7 @@ public class CameraController : MonoBehaviour {
 	void Update () {
         // Update to locked position if needed.
         if (lockTarget != null)
-            transform.position = lockTarget.position + lockOffset;
+            transform.localPosition = lockTarget.position + lockOffset;
     }
 
     // Move the camera to a target and translate its orthographic size over a time period.

@@ -139,6 +139,7 @@ public class Character : Entity {
 		standStill();
 		controlEnabled = !ToF;
 		rigid_body.isKinematic = ToF;
+		if (ToF) rigid_body.velocity = Vector2.zero;
 	}
 		
 	public override void facePoint(Vector3 point) { //Overridden to angle the head upwards or downwards when there's a notable height difference

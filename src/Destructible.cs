@@ -44,6 +44,7 @@ public class Destructible : MonoBehaviour, I_Destructible, I_Vulnerable, Saveabl
 
         SpawnItems spawner = GetComponentInChildren<SpawnItems>();
         if (spawner != null) {
+            spawner.interval = 0f;
             spawner.spawnAll();
         }
 

@@ -63,6 +63,10 @@ public class MusicController : MonoBehaviour
                 // Stops any earlier fade so two coroutines never push volume opposite ways.
                 MusicController.master.StopCoroutine(fade);
             }
+            if (!source.isPlaying)
+            {
+                source.volume = 0f;
+            }
             play();
             // Fades run on the master controller because Music is not a MonoBehaviour.
             fade = MusicController.master.StartCoroutine(MusicController.master.FadeVolume(this, defaultVolume, t));

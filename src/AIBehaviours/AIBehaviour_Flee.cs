@@ -67,7 +67,7 @@ namespace AIBehaviours
 
 		public override void OnFixedUpdate()
 		{
-			if (movement_target != null && !AI.locationReached (movement_target.position, 0.5f) && AI.HasSafePath) {
+			if (movement_target != null && !AI.locationReached (movement_target.position, POSITION_SLACK) && AI.HasSafePath) {
 				AI.moveTowards (movement_target.position);
 				// Restarting the timer while still moving means the duration counts from when the
 				// AI stops.

@@ -52,8 +52,11 @@ namespace AIBehaviours
 			AI.CanBeAlerted = true;
 			AI.CheckPathing = true;
 			AI.Speed = AI.WalkSpeed;
-			wait = new Timer (WaitTime);
 			lookScanTarget = Utils.newTransform (transform.position);
+			if(exitConditions()) {
+				return;
+			}
+			wait = new Timer (WaitTime);
 		}
 
 		public override void OnExit ()

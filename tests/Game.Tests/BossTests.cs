@@ -127,10 +127,12 @@ public class BossTests
     public void G14_LeverPlaysACameraShotWithEveryoneFrozen()
     {
         GameObject gate = null;
+        GuardAI walker = null;
         World.Load(() =>
         {
             World.Level();
             player = Scene.Player(new Vector3(0f, 1f, 0f));
+            walker = Scene.Guard(new Vector3(-6f, 1f, 0f), new Vector3(-20f, 1f, 0f));
             gate = Scene.Solid("Gate", new Vector3(12f, 1.5f, 0f), 1f, 3f);
             Scene.CameraShot(new Vector3(0f, 1f, 0f), new Vector3(12f, 2f, -10f), gate);
         });
@@ -138,6 +140,7 @@ public class BossTests
         Input.SetButton("Interact", true);
         Host.Frame();
         Input.SetButton("Interact", false);
+        float walkerAt = walker.transform.position.x;
         Host.Seconds(0.55f);
         Assert.True(player.IsFrozen);
         Assert.Equal(12f, Camera.main.transform.position.x, 1);
@@ -145,6 +148,7 @@ public class BossTests
         Assert.True(gate.activeSelf);
         Host.Seconds(0.6f);
         Assert.False(gate.activeSelf);
+        Assert.Equal(walkerAt, walker.transform.position.x, 1);
         Host.Seconds(1.2f);
         Assert.False(player.IsFrozen);
         Assert.Equal(player.transform.position.x, Camera.main.transform.position.x, 1);

@@ -136,17 +136,26 @@ public class CombatWorldTests
         Assert.True(player.IsControllable);
     }
 
-    // C4: a hit of its durability breaks the crate into debris; the save keeps it broken.
+    // C4: a hit of its durability breaks the crate into debris and all its loot; once the loot is
+    // picked up, the save keeps it broken.
     [Fact]
     public void ABrokenCrateStaysBrokenAfterSaveAndLoad()
     {
         Destructible crate = null;
-        Load(() => crate = Scene.Destructible<Destructible>("Crate", new Vector3(3f, 0.5f, 0f), 2));
+        Load(() =>
+        {
+            crate = Scene.Destructible<Destructible>("Crate", new Vector3(3f, 0.5f, 0f), 2);
+            crate.gameObject.AddComponent<SpawnItems>().spawnedItems = new[] { Resources.Load<GameObject>("Coins/Coin_Gold"), Resources.Load<GameObject>("Coins/Coin_Silver") };
+        });
         crate.takeDamage(new Damage(1, 0f, Vector2.zero), player.gameObject);
         Assert.True(crate.gameObject.activeSelf);
         crate.takeDamage(new Damage(2, 0f, Vector2.zero), player.gameObject);
         Assert.False(crate.gameObject.activeSelf);
         Assert.Single(Live("Debris"));
+        Assert.Equal(2, Live("Coin_").Length);
+        Input.SetAxis("Horizontal", 1f);
+        for (int i = 0; i < 300 && Live("Coin_").Length > 0; i++) Host.Frame();
+        Input.SetAxis("Horizontal", 0f);
         Input.SetKey(KeyCode.F1, true);
         Host.Frame();
         Input.SetKey(KeyCode.F1, false);

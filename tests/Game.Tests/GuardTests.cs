@@ -26,8 +26,10 @@ public class GuardTests
     [Fact]
     public void G1_PatrolsBetweenPointsAndLooksAroundAtAStop()
     {
+        GuardAI idle = null;
         Load(() =>
         {
+            idle = Scene.Guard(new Vector3(-20f, 1f, 0f));
             guard = Scene.Guard(new Vector3(-12f, 1f, 0f), new Vector3(-15f, 1f, 0f), new Vector3(-10f, 1f, 0f));
             var points = guard.GetComponent<AIBehaviour_Patrol>().Set("targetIndex", 1).Get<AIPatrolPoint[]>("patrolPoints");
             points[0].lookScan = Scene.LookScan(new Vector3(-18f, 4f, 0f));
@@ -43,6 +45,7 @@ public class GuardTests
         }
         Assert.True(max > -10.5f && min < -14.5f);
         Assert.True(lookedAround);
+        Assert.True(idle.Brain.IsEmpty);
         World.NoErrors();
     }
 
@@ -156,6 +159,7 @@ public class GuardTests
         Assert.True(other.alertLevel >= 1f);
         Assert.True(runaway.IsFleeing);
         Run(1.5f, () => !runaway.IsFleeing);
+        Assert.False(runaway.IsFleeing);
         Assert.True(runaway.transform.position.x < -8f);
         World.NoErrors();
     }

@@ -274,7 +274,8 @@ public class WorldTests
         Assert.Equal(1f, calm.volume);
         MusicController.Play("chase");
         Host.Seconds(0.5f);
-        Assert.True(calm.volume < 1f && chase.volume > 0f);
+        Assert.True(calm.volume < 1f);
+        Assert.InRange(chase.volume, 0.3f, 0.7f);
         Host.Seconds(0.7f);
         Assert.False(calm.isPlaying);
         Assert.Same(MusicController.Playing, music.sceneMusic[1]);
@@ -331,6 +332,12 @@ public class WorldTests
         Assert.Same(player.transform, cam.LockTarget);
         Assert.Equal(player.transform.position.x, cam.transform.position.x, 2);
         Assert.Equal(6f, Camera.main.orthographicSize, 2);
+        float lockedY = cam.transform.position.y;
+        cam.screenShake(0.8f, 0.5f);
+        Host.Frames(2);
+        Assert.True(cam.transform.position.y > lockedY + 0.6f);
+        Host.Seconds(0.6f);
+        Assert.Equal(lockedY, cam.transform.position.y, 2);
 
         AttachToCamera sign = Scene.CameraSign(new Vector3(-5f, 1f, 0f));
         sign.moveAndAttach();
