@@ -43,7 +43,7 @@ public static partial class Scene
         return new LinearTargetingSettings
         {
             targetingGraphic = Resources.Load<GameObject>("Abilities/Reticle"),
-            originOffset = new Vector2(0.4f, 0.3f),
+            originOffset = new Vector2(0.4f, 1.1f),
             collisionLayers = LayerMask.GetMask("Ground"),
             lineLength = new Limits(min, max),
             particleSettings = new TargetingParticleSettings { particleType = Resources.Load<GameObject>("Abilities/AimDot"), count = 4, speed = 1f, color = Fade(Color.white, new Color(1f, 1f, 1f, 0f)) }
@@ -104,7 +104,7 @@ public static partial class Scene
         flash.animationTriggerName = "Drop";
         flash.dropSpeed = 4f;
         // Spawned just under the player's feet, so it falls clear of the body that drops it.
-        flash.missile = new SpawnedPrefab { name = "flashbang", prefab = Resources.Load<GameObject>("Abilities/Missile_Flashbang"), offset = new Vector3(0f, -1f, 0f), lifeTime = 5f };
+        flash.missile = new SpawnedPrefab { name = "flashbang", prefab = Resources.Load<GameObject>("Abilities/Missile_Flashbang"), offset = new Vector3(0f, -0.2f, 0f), lifeTime = 5f };
 
         go.SetActive(true);
         return controller;

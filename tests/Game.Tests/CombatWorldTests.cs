@@ -323,7 +323,7 @@ public class CombatWorldTests
     public void TheParabolicPreviewFollowsTheMouse()
     {
         ParabolicTargeting aim = null;
-        Load(() => aim = Scene.ParabolicAim(player.transform));
+        Load(() => aim = Scene.ParabolicAim(player.actor.transform));
         MouseAt(new Vector2(4f, 3f));
         Host.Frames(2);
         Parabola arc = aim.getTrajectory();
@@ -372,7 +372,7 @@ public class CombatWorldTests
     public void ASmokeBombRidesTheMouseArcAndLeavesItsCloud()
     {
         ParabolicTargeting aim = null;
-        Load(() => aim = Scene.ParabolicAim(player.transform));
+        Load(() => aim = Scene.ParabolicAim(player.actor.transform));
         MouseAt(new Vector2(3f, 2f));
         Host.Frames(2);
         Parabola arc = aim.getTrajectory();

@@ -54,7 +54,7 @@ public class PlayerJobsTests
         Assert.True(player.actor.animator.GetBool("isHanging"));
         Vector3 held = player.transform.position;
         Assert.Equal(2f, held.x + 0.3f, 2);
-        Assert.Equal(3f, held.y + 0.8f, 2);
+        Assert.Equal(3f, held.y + 1.6f, 2);
         Host.Seconds(0.5f);
         Assert.Equal(held.y, player.transform.position.y, 3);
         Assert.True(player.CanJump);
@@ -68,7 +68,7 @@ public class PlayerJobsTests
         Host.Seconds(0.6f);
         Assert.True(player.IsGrounded);
         Assert.True(player.transform.position.x > 2.3f);
-        Assert.Equal(3.8f, player.transform.position.y, 1);
+        Assert.Equal(3f, player.transform.position.y, 1);
         World.NoErrors();
     }
 
@@ -85,7 +85,7 @@ public class PlayerJobsTests
         Host.Seconds(1f);
         Assert.False(player.IsHanging);
         Assert.True(player.IsGrounded);
-        Assert.Equal(0.8f, player.transform.position.y, 1);
+        Assert.Equal(0f, player.transform.position.y, 1);
         World.NoErrors();
     }
 

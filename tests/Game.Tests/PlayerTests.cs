@@ -22,6 +22,27 @@ public class PlayerTests
     }
 
     [Fact]
+    public void RunningUpASlopeFollowsItsAngle()
+    {
+        World.Load(() =>
+        {
+            World.Level();
+            player = Scene.Player(new Vector3(0f, 1f, 0f));
+            Scene.Solid("Slope", new Vector3(5f, 0f, 0f), 6f, 1f).transform.rotation = Quaternion.Euler(0f, 0f, 30f);
+        });
+        Host.Seconds(0.3f);
+        Input.SetAxis("Horizontal", 1f);
+        for (int i = 0; i < 300 && player.transform.position.x < 4.8f; i++) Host.Frame();
+        Assert.Equal(6f * Mathf.Cos(30f * Mathf.Deg2Rad), player.rigid_body.velocity.x, 1);
+        Assert.Equal(3f, player.rigid_body.velocity.y, 1);
+        Input.SetAxis("Horizontal", -1f);
+        Host.Seconds(1f);
+        Assert.True(player.IsGrounded && player.transform.position.x < 3f);
+        Assert.Equal(0f, player.transform.position.y, 1);
+        World.NoErrors();
+    }
+
+    [Fact]
     public void JumpsAreCountedAndResetOnLanding()
     {
         Load();

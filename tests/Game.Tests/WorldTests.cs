@@ -50,6 +50,8 @@ public class WorldTests
             plate = Scene.PressurePlate(new Vector3(2f, 0.2f, 0f), platform.gameObject);
             gate = Scene.Portcullis(new Vector3(-7f, 1.5f, 0f));
             Scene.Region(new Vector3(-3f, 1f, 0f), 1f, 2f, TriggerRegion.TriggerType.Toggle, gate.gameObject, "OpenGate", "CloseGate");
+            Spawner spawner = Scene.Spawner<Spawner>(new Vector3(-12f, 3f, 0f), Scene.Crate(), false);
+            Scene.Region(new Vector3(-1.5f, 1f, 0f), 1f, 2f, TriggerRegion.TriggerType.OneShot, spawner.gameObject, "controlOn");
         });
         Animator pressed = plate.GetComponent<Animator>();
         WalkUntil(1f, () => pressed.GetBool("isDown"));
@@ -65,6 +67,7 @@ public class WorldTests
         Assert.True(gate.GetComponent<Animator>().GetBool("open"));
         WalkUntil(-1f, () => !gate.isOpen);
         Assert.True(player.transform.position.x < -3f);
+        Assert.Equal(1, Count(new Vector2(-12f, 1f), 3f, "PhysicsObject"));
         World.NoErrors();
     }
 
@@ -392,7 +395,7 @@ public class WorldTests
         Host.Frames(2);
         Input.SetButton("Jump", false);
         Host.Seconds(1.5f);
-        Assert.True(player.transform.position.y > 2.8f);
+        Assert.True(player.transform.position.y > 2.5f);
     }
 
     [Fact] // W21
