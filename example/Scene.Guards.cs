@@ -64,7 +64,8 @@ public static partial class Scene
         }
         guard.defaultState = go.AddComponent<AIBehaviour_Patrol>().Set("patrolPoints", points).Set("flying", true);
         guard.threatDetectedState = go.AddComponent<AIBehaviour_Chase>();
-        guard.threatLostState = guard.cantSeeDamageSourceState = go.AddComponent<AIBehaviour_LostThreat>();
+        guard.threatLostState = go.AddComponent<AIBehaviour_LostThreat>();
+        guard.cantSeeDamageSourceState = go.AddComponent<AIBehaviour_HeardSound>().Set("waitTime", new Timer(1f));
         go.SetActive(true);
         return guard;
     }

@@ -128,18 +128,28 @@ public class GuardTests
     }
 
     [Fact]
-    public void G5_AHitFromAnUnseenAttackerSendsTheGuardToItsLastPosition()
+    public void G5_AHitFromAnUnseenSourceTurnsTheGuardToWhereItCameFrom()
     {
+        GuardAI trapped = null;
         Load(() =>
         {
             guard = Scene.Guard(new Vector3(1f, 1f, 0f), new Vector3(1f, 1f, 0f)).Alert();
             guard.Set("maxHealth", 10);
             Scene.Smoke(new Vector3(0f, 1f, 0f), 1.2f, 3f);
+            trapped = Scene.Guard(new Vector3(-10f, 1f, 0f), new Vector3(-10f, 1f, 0f));
+            Scene.Smoke(new Vector3(-10.7f, 1f, 0f), 0.3f, 3f);
         });
         guard.Health = 10;
         Swing();
         Assert.Equal(5, guard.Health);
-        Assert.Equal("AIBehaviour_LostThreat", State);
+        Assert.Equal("AIBehaviour_HeardSound", State);
+        Assert.Equal(-1f, guard.Facing);
+        Assert.Equal(1f, trapped.Facing);
+        Scene.DamageZone<DamageRegion>(new Vector3(-11f, 1f, 0f), 2.4f, 2f, 1);
+        Run(0.3f);
+        Assert.Equal(2, trapped.Health);
+        Assert.Equal("AIBehaviour_HeardSound", trapped.Brain.ActiveStateType.Name);
+        Assert.Equal(-1f, trapped.Facing);
         World.NoErrors();
     }
 
