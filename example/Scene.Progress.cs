@@ -214,12 +214,14 @@ public static partial class Scene
         return lines;
     }
 
-    /// <summary>A trigger region that sends "Play" to the cinematic when the player walks in.</summary>
-    static void PlayOnEnter(GameObject cinematic, Vector3 at)
+    /// <summary>A trigger region that sends "Play" to the cinematic when the player walks in (once, unless
+    /// repeatable; a parent the cinematic switches off at its end removes it then).</summary>
+    static void PlayOnEnter(GameObject cinematic, Vector3 at, TriggerRegion.TriggerType type = TriggerRegion.TriggerType.OneShot, Transform parent = null)
     {
-        GameObject region = Make("CinematicTrigger", at);
+        GameObject region = Make("CinematicTrigger", at, parent);
         Box(region, 1f, 3f, true);
         TriggerRegion t = region.AddComponent<TriggerRegion>();
+        t.triggerType = type;
         t.collisionLayers = LayerMask.GetMask("Player");
         t.triggeredObjects = new[] { new TriggeredObject { triggeredObject = cinematic, calledFunctionOn = new[] { new CalledFunction { calledFunction = "Play", requiredScriptType = "" } }, calledFunctionOff = new CalledFunction[0] } };
         region.SetActive(true);
@@ -273,7 +275,7 @@ public static partial class Scene
         c.enabled = Mark("After", Vector3.zero).gameObject;
         c.enabled.SetActive(false);
         go.SetActive(true);
-        PlayOnEnter(go, trigger);
+        PlayOnEnter(go, trigger, TriggerRegion.TriggerType.OneShotRepeatable, c.disabled.transform);
         return c;
     }
 

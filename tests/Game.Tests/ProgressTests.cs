@@ -322,8 +322,13 @@ public class ProgressTests : IDisposable
     {
         Cinematic_Molachai_3Scrolls scene = null;
         Load(() => scene = Scene.ThreeScrolls(new Vector3(2f, 1f, 0f)));
-        Assert.Null(scene.Play());
-        for (int i = 0; i < 3; i++) PlayerInventory.master.addItem(new InventoryItem("Shadow Scroll"));
+        for (int i = 0; i < 2; i++) PlayerInventory.master.addItem(new InventoryItem("Shadow Scroll"));
+        Input.SetAxis("Horizontal", 1f);
+        Host.Seconds(0.8f);
+        Assert.False(Cinematic.CinematicMode);
+        Input.SetAxis("Horizontal", -1f);
+        Host.Seconds(1.5f);
+        PlayerInventory.master.addItem(new InventoryItem("Shadow Scroll"));
         Input.SetAxis("Horizontal", 1f);
         Until(() => Cinematic.CinematicMode, 3f);
         Input.SetAxis("Horizontal", 0f);
