@@ -39,9 +39,9 @@ public static class Program
     {
         Scene.Stage(new Vector3(0f, 1f, 0f), 25);
         door = Scene.Door(new Vector3(-0.5f, 1f, 0f), "VaultDoor");
-        Scene.CheckPoint(new Vector3(0f, 1f, 0f));
+        Scene.CheckPoint(new Vector3(-2f, 1f, 0f));
         Scene.Place("Coins/Coin_Gold", new Vector3(2f, 0.2f, 0f));
-        Scene.Portal<IntObj_PortalDoor>(new Vector3(4f, 1f, 0f), new Vector2(0f, 1f), 0);
+        Scene.Portal<IntObj_PortalDoor>(new Vector3(4f, 1f, 0f), new Vector2(0f, 0f), 0);
         Scene.LevelComplete(60f);
     }
 
@@ -74,17 +74,30 @@ public static class Program
         Input.SetAxis("Horizontal", 0f);
     }
 
+    /// <summary>Continues a saved game: the level the save file names, with the player at its spawn.</summary>
+    public static void Continue()
+    {
+        DataManager.main.loadWorldData();
+        LevelManager.playerSpawnPoint = DataManager.worldData.playerSpawn.unpackage();
+        LevelManager.LoadLevel(DataManager.worldData.level);
+    }
+
     static string Modal() { return UI_ModalPanel.instance.Get<Text>("messageText").text; }
 
     static void Click() { UI_ModalPanel.instance.GetComponentInChildren<Button>().Click(); }
+
+    static void Launch()
+    {
+        SceneManager.Register(0, "Example", Build);
+        SceneManager.Register(1, "Vault", BuildVault);
+        SceneManager.LoadScene(0);
+    }
 
     public static void Main()
     {
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "stealth-example");
         if (Directory.Exists(Application.persistentDataPath)) Directory.Delete(Application.persistentDataPath, true);
-        SceneManager.Register(0, "Example", Build);
-        SceneManager.Register(1, "Vault", BuildVault);
-        SceneManager.LoadScene(0);
+        Launch();
         Run("level loaded", 0.5f);
         Console.WriteLine("  objective: " + objective.descriptionText.text + " " + objective.progressText.text);
 
@@ -124,7 +137,9 @@ public static class Program
         Run("vault loading", 1.5f);
         Console.WriteLine("  overlay alpha while the level fades in: " + UI_LootCounter.main.transform.parent.GetComponentInChildren<UIColorOverlay>().GetComponent<Image>().color.a.ToString("0.00"));
         Run("vault loaded", 1f);
-        Press("Interact", "door and checkpoint", 0.8f);
+        Press("Interact", "door opened");
+        Walk(-1f, () => Player.main.transform.position.x < -1.8f);
+        Press("Interact", "checkpoint", 0.8f);
         Console.WriteLine("  save file written: " + DataManager.saveExists());
         Walk(1f, () => Player.main.transform.position.x > 3.2f);
         Press("Interact", "portal door", 0.8f);
@@ -135,6 +150,22 @@ public static class Program
         LevelManager.LoadLevel(1);
         Run("vault reloaded", 3f);
         Console.WriteLine("  vault door still open: " + !door.enabled);
-        Console.WriteLine(Host.Errors.Count + " errors");
+        Walk(-1f, () => Player.main.transform.position.x < -1.8f);
+        Press("Interact", "checkpoint again", 0.8f);
+        int errors = Host.Errors.Count;
+
+        // A new launch with the save file on disk: the engine and the game's statics start over, and the
+        // start continues the game.
+        Host.Reset();
+        LevelManager.playerSpawnPoint = Vector3.zero;
+        DataManager.worldData = new WorldData();
+        DataManager.MetaGameStats = null;
+        Launch();
+        Run("new launch", 0.5f);
+        guard = null;
+        Continue();
+        Run("continued", 2f);
+        Console.WriteLine("  save file: level " + DataManager.worldData.level + ", spawn " + DataManager.worldData.playerSpawn.unpackage());
+        Console.WriteLine((errors + Host.Errors.Count) + " errors");
     }
 }

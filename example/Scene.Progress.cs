@@ -58,7 +58,7 @@ public static partial class Scene
     {
         IntObj_CheckPoint c = Interactable<IntObj_CheckPoint>("CheckPoint", at, p =>
         {
-            p.respawnPoint = Make("Respawn", new Vector3(0f, 0.5f, 0f), p.transform).transform;
+            p.respawnPoint = Make("Respawn", new Vector3(0f, -1f, 0f), p.transform).transform;
             p.timeToActivate = 0.5f;
             p.UIBarScale = new Vector2(1f, 1f);
             p.offAnimation = "Off";

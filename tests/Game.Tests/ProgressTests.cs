@@ -119,6 +119,14 @@ public class ProgressTests : IDisposable
         Assert.True(PlayerInventory.master.hasItem("Stairwell Key"));
         Assert.Equal(6f, Player.main.transform.position.x, 0);
         World.NoErrors();
+
+        // A new launch with the save file on disk continues at the checkpoint.
+        LevelManager.playerSpawnPoint = Vector3.zero;
+        World.Load(() => Scene.Stage(new Vector3(0f, 1f, 0f)), Application.persistentDataPath);
+        Program.Continue();
+        Host.Seconds(2f);
+        Assert.Equal(6f, Player.main.transform.position.x, 0);
+        World.NoErrors();
     }
 
     [Fact]

@@ -6,14 +6,14 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>A new world per test: the stand-in reset, a fresh data folder, one scene built and loaded.</summary>
+/// <summary>A new world per test: the stand-in reset, a fresh data folder (or a given one), one scene built and loaded.</summary>
 public static class World
 {
-    public static void Load(Action build)
+    public static void Load(Action build, string dataFolder = null)
     {
         Host.Reset();
         Debug.Quiet = true;
-        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "stealth-tests", Guid.NewGuid().ToString("N"));
+        Application.persistentDataPath = dataFolder ?? Path.Combine(Path.GetTempPath(), "stealth-tests", Guid.NewGuid().ToString("N"));
         SceneManager.Register(0, "Test", build);
         SceneManager.LoadScene(0);
         Host.Frame();
