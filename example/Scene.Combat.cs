@@ -48,17 +48,23 @@ public static partial class Scene
         return ballista;
     }
 
+    /// <summary>A controller whose trigger plays a clip of length that calls function at time.</summary>
+    static RuntimeAnimatorController EventOnTrigger(string trigger, float length, string function, float time)
+    {
+        var clip = new AnimationClip { name = trigger, length = length };
+        clip.AddEvent(new AnimationEvent { functionName = function, time = time });
+        var controller = new RuntimeAnimatorController();
+        controller.BindTrigger(trigger, clip);
+        return controller;
+    }
+
     /// <summary>A ballista with its trigger: the trigger plays "use" on the ballista's animator, whose clip
     /// fires the bolt by an animation event, and re-arms after delay + reset.</summary>
     public static IntObj_BallistaWeapon BallistaWeapon(Vector3 at, float angle, float resetDelay, float resetTime)
     {
         Ballista ballista = Ballista(at, angle, 0f, resetDelay + resetTime);
-        var clip = new AnimationClip { name = "use", length = 0.3f };
-        clip.AddEvent(new AnimationEvent { functionName = "fireMissile", time = 0.1f });
-        var controller = new RuntimeAnimatorController();
-        controller.BindTrigger("use", clip);
         Animator animator = ballista.GetComponent<Animator>();
-        animator.runtimeAnimatorController = controller;
+        animator.runtimeAnimatorController = EventOnTrigger("use", 0.3f, "fireMissile", 0.1f);
         GameObject lever = Make("Weapon", Vector3.zero, null, "Interactables");
         lever.transform.SetParent(ballista.transform, false);
         Box(lever, 1f, 1.5f, true);
@@ -157,12 +163,8 @@ public static partial class Scene
     public static Animator DaggerTaker(Vector3 at)
     {
         GameObject go = Make("DaggerTaker", at);
-        var clip = new AnimationClip { name = "TakeDagger", length = 0.5f };
-        clip.AddEvent(new AnimationEvent { functionName = "hidePlayerWeapon", time = 0.2f });
-        var controller = new RuntimeAnimatorController();
-        controller.BindTrigger("TakeDagger", clip);
         Animator animator = go.AddComponent<Animator>();
-        animator.runtimeAnimatorController = controller;
+        animator.runtimeAnimatorController = EventOnTrigger("TakeDagger", 0.5f, "hidePlayerWeapon", 0.2f);
         go.AddComponent<RemovePlayerDagger>();
         go.SetActive(true);
         return animator;

@@ -56,16 +56,7 @@ public static partial class Scene
         Character(guard, 3f, 2, Attack(1, "Attack", 1f, 1f));
         guard.dartDuration = new Timer(0.3f);
         guard.dartCooldown = new Timer(1f);
-        var points = new AIPatrolPoint[patrol.Length];
-        for (int i = 0; i < patrol.Length; i++)
-        {
-            points[i] = new AIPatrolPoint { point = Make("FlyPoint" + i, patrol[i]).transform, waitTime = 0.5f, lookScan = new AI_LookScan(new AI_LookScan.LookScanPoint[0]) };
-            points[i].point.gameObject.SetActive(true);
-        }
-        guard.defaultState = go.AddComponent<AIBehaviour_Patrol>().Set("patrolPoints", points).Set("flying", true);
-        guard.threatDetectedState = go.AddComponent<AIBehaviour_Chase>();
-        guard.threatLostState = go.AddComponent<AIBehaviour_LostThreat>();
-        guard.cantSeeDamageSourceState = go.AddComponent<AIBehaviour_HeardSound>().Set("waitTime", new Timer(1f));
+        GuardStates(guard, patrol, true);
         go.SetActive(true);
         return guard;
     }

@@ -100,15 +100,21 @@ public static partial class Scene
         });
     }
 
+    /// <summary>A door's solid leaf, on layer Doors until it opens.</summary>
+    static GameObject Leaf(Transform door)
+    {
+        GameObject leaf = Make("Leaf", Vector3.zero, door, "Doors");
+        Box(leaf, 0.4f, 2f);
+        leaf.AddComponent<SpriteRenderer>();
+        return leaf;
+    }
+
     /// <summary>A door: its solid leaf moves to Doodads when it opens; it may be sealed or need count of item.</summary>
     public static IntObj_Door_SingleState ItemDoor(Vector3 at, string item = "", int count = 1, bool isSealed = false)
     {
         return Interactable<IntObj_Door_SingleState>("Door", at, d =>
         {
-            GameObject leaf = Make("Leaf", Vector3.zero, d.transform, "Doors");
-            Box(leaf, 0.4f, 2f);
-            leaf.AddComponent<SpriteRenderer>();
-            d.doorComponent = leaf;
+            d.doorComponent = Leaf(d.transform);
             d.isSealed = isSealed;
             d.itemRequirement.itemName = item;
             d.itemRequirement.requiredAmount = item == "" ? 0 : count;
@@ -122,10 +128,7 @@ public static partial class Scene
     {
         return Interactable<IntObj_Door_MultiState>("Gate", at, d =>
         {
-            GameObject leaf = Make("Leaf", Vector3.zero, d.transform, "Doors");
-            Box(leaf, 0.4f, 2f);
-            leaf.AddComponent<SpriteRenderer>();
-            d.doorComponent = leaf;
+            d.doorComponent = Leaf(d.transform);
             d.layerOffset = layerOffset;
             d.states = States(2, 0.5f);
             d.itemRequirement.itemName = item;
