@@ -34,12 +34,12 @@ public class Cinematic_Molachai1 : Cinematic
         base.OnExit();
         Player.main.StopAllCoroutines();
         Player.main.IsControllable = true;
-        // Final marks must match the last moveTo targets in the script (playerWalk[1],
-        // molachaiWalk[1]).
+        // Final marks and facing must match the script's last moves (playerWalk[1],
+        // molachaiWalk[1] facing left).
         Player._Position = playerWalk[1].position;
         molachai.StopAllCoroutines();
         molachai.transform.position = molachaiWalk[1].position;
-        molachai.faceDirection(1);
+        molachai.faceDirection(-1);
         molachai.standStill();
 		// Gold is topped up to 750 here, so the Gold check near the end of the script plays
 		// dialogue[18] only when the player arrived with less.

@@ -88,8 +88,8 @@ public class Cinematic_Molachai_3Scrolls : Cinematic
         }
         if (key != null)
         {
-            // Destroys only the InteractableObject component, not the dropped key's GameObject.
-            Destroy(key);
+            // A key not yet picked up is taken out of the world; it is granted below instead.
+            Destroy(key.gameObject);
         }
         // Grants the key on exit unless it is already held, so the key is obtained whether or not
         // the script reached key.OnInteract.

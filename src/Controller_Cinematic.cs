@@ -18,6 +18,7 @@ public class Controller_Cinematic : MonoBehaviour, Controllable {
 
 	public CinematicControl[] controls;
 	public bool selfDestruct;
+	private List<Entity> frozenEntities = new List<Entity>();
 	public void controlOn()
 	{
 		// Stopping the running sequence first prevents two sequences from freezing entities at the
@@ -33,9 +34,9 @@ public class Controller_Cinematic : MonoBehaviour, Controllable {
 	}
 	IEnumerator control(bool c_on)
 	{
-		// The returned list is unfrozen at the end, so only entities frozen by this call are
-		// released.
-		List<Entity> frozenEntities = Entity.freezeAllEntities();
+		// The list is unfrozen at the end, so only entities frozen by this controller are released,
+		// also those frozen by a run stopped midway.
+		frozenEntities.AddRange(Entity.freezeAllEntities());
 
 		for (int i = 0; i < controls.Length; i ++)
 		{
@@ -66,6 +67,7 @@ public class Controller_Cinematic : MonoBehaviour, Controllable {
 			}
 		}
 		Entity.freezeAllEntities(frozenEntities, false);
+		frozenEntities.Clear();
 		if (selfDestruct)
 		{
 			// Destroys only this component, so the sequence cannot run again.

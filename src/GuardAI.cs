@@ -291,9 +291,8 @@ public class GuardAI : StateBasedAI
 	
 	protected override Quaternion angleHead(float angle, float speed = Mathf.Infinity) {
         
-        // speed is not passed on, so the base default is used; detectors copy the head rotation so
-        // sight follows the look.
-        var targetRotation = base.angleHead(angle);
+        // Detectors copy the head rotation so sight follows the look.
+        var targetRotation = base.angleHead(angle, speed);
 
 		foreach (var d in threatDetectors) {
 			d.transform.rotation = targetRotation;

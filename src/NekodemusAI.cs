@@ -42,7 +42,8 @@ public class NekodemusAI : StateBasedAI {
         controlEnabled = false;
         // An infinite stun keeps the dying boss from acting during the cinematic.
         stunTimer.startTimer(Mathf.Infinity);
-        MusicController.Playing.stop();
+        // A level may have no music playing.
+        if (MusicController.Playing != null) MusicController.Playing.stop();
 
         StartCoroutine (deathZoom(0.25f, 6f));
 		yield return deathblowEffect (4f);

@@ -46,6 +46,8 @@ namespace AIBehaviours {
 
         public override void OnFixedUpdate() {
 
+            if (exitConditions()) return;
+
             // Recenters the attack's range on the body each physics step so Contains tests from
             // the current position.
             AI.attacks[attack].maxRange.center = AI.rigid_body.worldCenterOfMass;

@@ -53,6 +53,8 @@ namespace AIBehaviours {
 
             if (scanPoints.Length > 0) {
                 queue = new Queue<LookScanPoint>(scanPoints);
+                // Rotated so the first update starts from scanPoints[startIndex].
+                for (int i = 0; i < startIndex; i++) queue.Enqueue(queue.Dequeue());
                 // startIndex must be within scanPoints; with no points the queue is left unset and
                 // isEmpty guards later use.
                 start = scanPoints[startIndex];

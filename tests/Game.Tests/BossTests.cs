@@ -124,6 +124,19 @@ public class BossTests
     }
 
     [Fact]
+    public void G10_TheDeathCinematicPlaysWhenNoMusicIsPlaying()
+    {
+        Room(false);
+        // A music controller that wakes with no track playing (its tracks start on cue).
+        Scene.Music();
+        Assert.Null(MusicController.Playing);
+        boss.takeDamage(new Damage(8), player.gameObject);
+        for (int i = 0; i < 600 && !Cinematic.CinematicMode; i++) Host.Frame();
+        Assert.True(Cinematic.CinematicMode);
+        World.NoErrors();
+    }
+
+    [Fact]
     public void G14_LeverPlaysACameraShotWithEveryoneFrozen()
     {
         GameObject gate = null;
@@ -152,6 +165,25 @@ public class BossTests
         Host.Seconds(1.2f);
         Assert.False(player.IsFrozen);
         Assert.Equal(player.transform.position.x, Camera.main.transform.position.x, 1);
+        World.NoErrors();
+    }
+
+    [Fact]
+    public void G14_ACameraShotStartedAgainMidwayThawsEveryoneAtItsEnd()
+    {
+        Controller_Cinematic shot = null;
+        World.Load(() =>
+        {
+            World.Level();
+            player = Scene.Player(new Vector3(0f, 1f, 0f));
+            shot = Scene.CameraShot(new Vector3(-8f, 1f, 0f), new Vector3(12f, 2f, -10f), Scene.Solid("Gate", new Vector3(12f, 1.5f, 0f), 1f, 3f));
+        });
+        shot.controlOn();
+        Host.Seconds(0.3f);
+        shot.controlOn();
+        Assert.True(player.IsFrozen);
+        Host.Seconds(2.5f);
+        Assert.False(player.IsFrozen);
         World.NoErrors();
     }
 
@@ -188,6 +220,11 @@ public class BossTests
         boss.Brain.clear();
         boss.Brain.addState(spike);
         Host.Seconds(0.7f);
+        Assert.True(boss.Brain.IsEmpty);
+
+        // A walk attack pushed without a target removes itself, even when a physics step comes first.
+        boss.Brain.addState(boss.gameObject.AddComponent<AIBehaviour_WalkAttack>());
+        Host.Frame();
         Assert.True(boss.Brain.IsEmpty);
         World.NoErrors();
     }

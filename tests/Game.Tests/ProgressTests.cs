@@ -319,6 +319,7 @@ public class ProgressTests : IDisposable
         Assert.False(Cinematic.CinematicMode);
         Assert.True(player.IsControllable);
         Assert.Equal(9f, scene.molachai.transform.position.x, 0);
+        Assert.Equal(-1f, scene.molachai.Facing);
         Assert.Equal(7f, player.transform.position.x, 0);
         Assert.Equal(750, PlayerInventory.master.Gold);
         Assert.Equal("- Choose a shadow glyph", UI_Objectives.Instance.objectives["main"].descriptionText.text);
