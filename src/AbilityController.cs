@@ -81,7 +81,7 @@ public class AbilityController : MonoBehaviour{
 
 	//returns an array of UI_Icons representing the player's abilities
 	private UI_Icon[] createIcons() {
-		int num = abilities.Length;
+		int num = actives.Length;
 
 		UI_Icon[] result = new UI_Icon[num];
 		for(int i = 0; i < actives.Length; i++) {
@@ -117,7 +117,8 @@ public class AbilityController : MonoBehaviour{
     // Hotkey selections that are out of range or disabled are ignored.
     if(i >= 0 && i < actives.Length && actives[i].enabled) {
       selectedAbilityIndex = i;
-      UI_AbilitySelectionBar.main.setSelection(selectedAbilityIndex);
+      if(UI_AbilitySelectionBar.main != null)
+        UI_AbilitySelectionBar.main.setSelection(selectedAbilityIndex);
     }
   }
 

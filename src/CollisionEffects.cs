@@ -54,8 +54,10 @@ public class CollisionEffects : MonoBehaviour
         }
         void dealDamage(Collision2D collision){
             I_Vulnerable vulData = collision.gameObject.GetComponent<I_Vulnerable>();
-            // Only positive damage is dealt; zero or negative skips the call.
-            if (vulData != null && damageDealt > 0){ vulData.takeDamage(new Damage(damageDealt,0,collision.gameObject.transform.position),collision.gameObject); }
+            // Destructibles take the durability damage, everything else damageDealt. Only positive
+            // damage is dealt; zero or negative skips the call.
+            int amount = vulData is Destructible ? durabilityDamageDealt : damageDealt;
+            if (vulData != null && amount > 0){ vulData.takeDamage(new Damage(amount,0,collision.gameObject.transform.position),collision.gameObject); }
         }
         public void collisionEffects(Collision2D collision,SoundKit soundKit){
             if (!velocityRequirementsMet(collision) || !materialRequirementsMet(collision)){ return; }

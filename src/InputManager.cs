@@ -68,8 +68,9 @@ public class InputManager : MonoBehaviour
 
     public static Vector2 GetAiming()
     {
-        // Once any joystick name is reported, aiming comes only from the right stick.
-        if (Input.GetJoystickNames().Length > 0)
+        // While any joystick name is reported, aiming comes only from the right stick. An unplugged
+        // pad leaves an empty name in the list.
+        if (System.Array.Exists(Input.GetJoystickNames(), joystick => joystick != ""))
         {
             return ControllerInput.getRightStick();
         }

@@ -127,13 +127,14 @@ public class Missile_DaggerThrow : Missile
     }
 
     /// <summary>
-    /// Requires parentTransform to be set; it is cleared at the end, so calling this twice fails.
+    /// A foe destroyed during the stun leaves no one to alert or to keep apart from; the dagger
+    /// still drops.
     /// </summary>
     public void OnStunEnd()
     {
         stunned = false;
 
-        var parentAI = parentTransform.gameObject.GetComponent<GuardAI>();
+        var parentAI = parentTransform != null ? parentTransform.gameObject.GetComponent<GuardAI>() : null;
         if (parentAI != null)
         {
             // alert the AI based on the position this missile was spawned
@@ -143,7 +144,7 @@ public class Missile_DaggerThrow : Missile
         missileCollider.enabled = true;
         // Without this the re-enabled collider would hit the foe it just left and trigger another
         // stun.
-        foreach (Collider2D c in parentTransform.GetComponentsInChildren<Collider2D>())
+        foreach (Collider2D c in parentTransform != null ? parentTransform.GetComponentsInChildren<Collider2D>() : new Collider2D[0])
         {
             if (!c.isTrigger)
             {

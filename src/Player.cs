@@ -347,7 +347,7 @@ public class Player : Combatant {
         // Multiply damage for backstab
         d.amount = (int)(d.amount * backstab_multiplier);
 
-		actor.playSound(sfx_death);
+		actor.playSound(sfx_backstab);
 		var backstab = actor.playEffect(vfx_backstab, null, c.rigid_body.worldCenterOfMass);
 
 		// Add rotation effect to face target
@@ -357,7 +357,7 @@ public class Player : Combatant {
 
         // Insta-kill
         if (c.Health <= d.amount && !c.isNeutral) {
-            actor.playSound(sfx_backstab);
+            actor.playSound(sfx_death);
 
 			if (ft_kit != null && ft_kit.elementExists(ft_backstab))
             FloatingText.createAt(actor.Overhead.position, ft_kit.getElement(ft_backstab)).attachTo(transform);

@@ -114,6 +114,28 @@ public class AbilityTests
         Assert.Same(flash, abilities.Selected);
     }
 
+    // A1: in a scene without a selection bar, scrolling and hotkeys still select (they threw).
+    [Fact]
+    public void SelectingWorksInASceneWithoutASelectionBar()
+    {
+        World.Load(() =>
+        {
+            Scene.MainCamera();
+            Scene.Managers();
+            abilities = Scene.AllAbilities();
+            Scene.Solid("Floor", new Vector3(0f, -0.5f, 0f), 60f, 1f);
+            player = Scene.Player(new Vector3(0f, 1f, 0f));
+        });
+        UI_AbilitySelectionBar.main = null; // as after a launch: no bar has been built
+        Host.Seconds(0.3f);
+        Ability<PlayerAbility_Flashbang>().enabled = true;
+        Key(KeyCode.Alpha3);
+        Assert.Same(Ability<PlayerAbility_Flashbang>(), abilities.Selected);
+        Press("Select Up");
+        Assert.Same(Ability<PlayerAbility_DaggerThrow>(), abilities.Selected);
+        World.NoErrors();
+    }
+
     // A1: the unlocks are in the saved game; loading it brings them back and rebuilds the bar.
     [Fact]
     public void UnlocksAreKeptInTheSavedGame()

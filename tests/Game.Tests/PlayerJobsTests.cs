@@ -323,6 +323,9 @@ public class PlayerJobsTests
             Assert.True(InputManager.Ability());
             Input.JoystickNames = new[] { "Pad" };
             Assert.Equal(new Vector2(0.6f, 0.8f), InputManager.GetAiming());
+            // An unplugged pad leaves an empty name: aiming is back on the aim axes.
+            Input.JoystickNames = new[] { "" };
+            Assert.Equal(new Vector2(-1f, 0f), InputManager.GetAiming());
             Input.SetAxis("Right Stick X Win", 0f);
             Input.SetAxis("Right Stick Y Win", 0f);
             Host.Frame();

@@ -220,20 +220,26 @@ public class WorldTests
         World.NoErrors();
     }
 
-    [Fact] // W12
+    [Fact] // W12: a crate takes the rock's durability damage, not its damage to characters
     public void ARockHurtsWhatItFallsOnFastEnough()
     {
         GuardAI guard = null;
+        Destructible crate = null;
         Load(() =>
         {
             guard = Scene.Guard(new Vector3(4f, 1f, 0f), new Vector3(4f, 1f, 0f));
             guard.Set("enGarde", true);
             Scene.Rock(new Vector3(4f, 6f, 0f), 1);
             Scene.Rock(new Vector3(0f, 1.87f, 0f), 1);
+            crate = Scene.Destructible<Destructible>("Crate", new Vector3(8f, 0.5f, 0f), 2);
+            CollisionEffects.CollisionInteraction impact = Scene.Rock(new Vector3(8f, 6f, 0f), 0).collisionInteractions[0];
+            impact.collisionLayers = LayerMask.GetMask("PhysicsObject");
+            impact.durabilityDamageDealt = 2;
         });
         Host.Seconds(1f);
         Assert.Equal(2, guard.Health);
         Assert.Equal(3, player.Health);
+        Assert.False(crate.gameObject.activeSelf);
     }
 
     [Fact] // W13
