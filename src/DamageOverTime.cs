@@ -28,13 +28,13 @@ public class DamageOverTime : MonoBehaviour {
         damagePerTick = new Damage(fullDamage);
         // The total is split evenly, so 100 over 4 ticks gives 25 per tick. Zero ticks deals
         // nothing and avoids dividing by zero.
-        damagePerTick.amount = numTicks == 0 ? 0 : Mathf.RoundToInt(fullDamage.amount / numTicks);
+        damagePerTick.amount = numTicks == 0 ? 0 : Mathf.RoundToInt((float)fullDamage.amount / numTicks);
 
         source = src;
     }
 
     public static int getDamagePerTick(float damage, float time, float tickTime) {
-        return Mathf.RoundToInt(damage / time / tickTime);
+        return Mathf.RoundToInt(damage / time * tickTime);
     }
     
     void OnTick() {

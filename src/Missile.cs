@@ -48,9 +48,9 @@ public class Missile : MonoBehaviour
         // impulse changes velocity by birthSpeed divided by mass.
         float rad = transform.rotation.eulerAngles.z * Mathf.Deg2Rad;
         Vector2 force = new Vector2(Mathf.Cos(rad) * birthSpeed, Mathf.Sin(rad) * birthSpeed);
-        // eulerAngles.z runs from 0 to 360. Anything above 90°, including 270° (pointing down),
-        // flips the sprite vertically.
-        if (transform.rotation.eulerAngles.z > 90f)
+        // eulerAngles.z runs from 0 to 360. Only a missile facing left (between 90° and 270°) flips
+        // the sprite vertically, so it is not drawn upside down.
+        if (transform.rotation.eulerAngles.z > 90f && transform.rotation.eulerAngles.z < 270f)
         {
             Vector3 s = transform.localScale;
             s.y *= -1f;

@@ -105,19 +105,20 @@ public struct Path2D
         // Only exactly 1 snaps to the end; values above 1 still go through the walk.
         if (t == 1)
         {
-            return endPoint;
+            return points[endingPoint];
         }
 
-        // Uses the full path length and starts at node 0 whatever startingPoint is.
-        float totalLength = getDist() * t;
+        // Measures and walks only the part from startingPoint to endingPoint.
+        float totalLength = getDist(startingPoint, endingPoint) * t;
         float distFromNode = 0f;
-        int nodeIndex = 0;
+        int nodeIndex = startingPoint;
 
-        for (int i = 0; i < endingPoint - startingPoint; i++)
+        for (int i = startingPoint; i < endingPoint; i++)
         {
             distFromNode = getDist(i, i + 1);
 
-            if (totalLength < distFromNode)
+            // The last segment takes what is left, so t above 1 (or rounded up to it) ends there.
+            if (totalLength < distFromNode || i == endingPoint - 1)
             {
                 nodeIndex = i;
                 break;
@@ -128,10 +129,10 @@ public struct Path2D
             }
         }
 
-        // Only a zero-length last segment reaches here with a zero distance.
+        // A zero-length segment (or an empty range) has no direction, so its start point is returned.
         if (distFromNode == 0)
         {
-            return Vector2.zero;
+            return points[nodeIndex];
         }
         else
         {

@@ -60,8 +60,8 @@ public class Trajectory2D {
     //angle to hit the target
     float temp = Mathf.Atan((Mathf.Pow(v, 2) + Mathf.Sqrt(Mathf.Pow(v, 4) - g * (g * Mathf.Pow(a, 2) + 2 * b * Mathf.Pow(v, 2)))) / (g * a));
     // The square root of a negative gives NaN when the target is out of reach at speed v, and the
-    // previous angle is kept then.
-    return (float.IsNaN(temp)) ? lastAngle : temp;
+    // previous angle is kept then. Atan only covers -90° to 90°, so a target on the left adds PI.
+    return (float.IsNaN(temp)) ? lastAngle : (a < 0) ? temp + Mathf.PI : temp;
   }
 
   //convinience version
@@ -73,6 +73,7 @@ public class Trajectory2D {
 
   //trace the path of the trajectory and find the point of impact
   public float findDist(float precision) {
+    this.precision = precision;
     lastimpactPoint = findImpactPoint();
     return lastDist;
   }
@@ -118,10 +119,10 @@ public class Trajectory2D {
     return point(LastDist * t);
   }
 
-  //gets the trajectory's point at a given t
+  //gets the trajectory's point t seconds into the flight
   public Vector2 point(float t) {
     float x = origin.x + t * (velocity * Mathf.Cos(angle));
-    float y = origin.y + t * Mathf.Abs(Mathf.Tan(angle)) - gravity * Mathf.Pow(t, 2) / (2 * Mathf.Pow(velocity * Mathf.Cos(angle), 2));
+    float y = origin.y + t * (velocity * Mathf.Abs(Mathf.Sin(angle))) - gravity * Mathf.Pow(t, 2) / 2;
     return new Vector2(x, y);
   }
 

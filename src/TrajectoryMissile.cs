@@ -23,8 +23,7 @@ public class TrajectoryMissile : MonoBehaviour
     void Start()
     {
         rigid_body = GetComponent<Rigidbody2D>();
-        // Started in Start, so an expired lifetime triggers OnCollision every frame until the
-        // object is destroyed.
+        // Started in Start; when it runs out the missile bursts once (OnCollision) and is destroyed.
         maxLifetime.startTimer();
     }
 
@@ -40,6 +39,7 @@ public class TrajectoryMissile : MonoBehaviour
         if (!maxLifetime.isActive())
         {
             OnCollision();
+            Destroy(this.gameObject);
         }
     }
 

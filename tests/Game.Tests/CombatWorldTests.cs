@@ -283,17 +283,22 @@ public class CombatWorldTests
             ((world.y - c.y) / (2f * cam.orthographicSize) + 0.5f) * Screen.height, 0f);
     }
 
-    // C10: the arc preview marks where the shot lands on the floor ahead, runs its guide particles
-    // along the arc, and while it shows the player cannot attack.
+    // C10: the arc preview marks where the shot lands on the floor ahead (where a body thrown at the
+    // arc's speed and angle comes down), runs its guide particles along the arc, and while it shows
+    // the player cannot attack.
     [Fact]
     public void TheArcPreviewMarksWhereTheShotLands()
     {
         TrajectoryTargeting aim = null;
         Load(() => aim = Scene.ArcAim<TrajectoryTargeting>(player.transform, 6f, 4));
         Host.Frames(2);
-        Vector2 impact = aim.Trajectory.LastImpactPoint;
+        Trajectory2D arc = aim.Trajectory;
+        Vector2 impact = arc.LastImpactPoint;
         Assert.True(impact.x > 1f);
         Assert.Equal(0f, impact.y, 1);
+        float vx = arc.velocity * Mathf.Cos(arc.angle), vy = arc.velocity * Mathf.Sin(arc.angle);
+        float flight = (vy + Mathf.Sqrt(vy * vy + 2f * arc.gravity * (arc.origin.y - impact.y))) / arc.gravity;
+        Assert.Equal(arc.origin.x + vx * flight, impact.x, 1);
         Assert.Equal(4, Live("Spark").Length);
         Assert.Equal(impact, (Vector2)Live("Marker").Single().transform.position);
         Assert.False(player.CanAttack);
@@ -301,6 +306,18 @@ public class CombatWorldTests
         Host.Frame();
         Assert.True(player.CanAttack);
         Assert.Empty(Live("Spark"));
+        World.NoErrors();
+    }
+
+    // C10: with the mouse on the left the arc is aimed at it and lands on that side.
+    [Fact]
+    public void TheArcLandsAtACursorOnTheLeft()
+    {
+        TrajectoryTargeting aim = null;
+        Load(() => aim = Scene.ArcAim<TrajectoryTargeting>(player.transform, 6f, 4));
+        MouseAt(new Vector2(-3f, 0f));
+        Host.Seconds(0.3f);
+        Assert.InRange(aim.Trajectory.LastImpactPoint.x, -3.3f, -2.7f);
         World.NoErrors();
     }
 
@@ -364,6 +381,20 @@ public class CombatWorldTests
         Host.Seconds(path.LastDist / 4f + 0.1f);
         Assert.False(flask);
         Assert.InRange(Live("SmokePuff").Single().transform.position.x - path.LastImpactPoint.x, -0.3f, 0.3f);
+        World.NoErrors();
+    }
+
+    // C10: a flask whose lifetime runs out bursts once and is gone, also one that outlives collisions.
+    [Fact]
+    public void AFlaskPastItsLifetimeBurstsOnceAndIsGone()
+    {
+        Load(() => { });
+        GameObject flask = new SpawnedPrefab { prefab = Scene.CombatPrefab("SmokeFlask") }.spawn(new Vector3(3f, 3f, 0f));
+        flask.GetComponent<SmokeBombMissile>().destroyOnCollision = false;
+        flask.GetComponent<SmokeBombMissile>().maxLifetime = new Timer(0.2f);
+        Host.Seconds(0.5f);
+        Assert.False(flask);
+        Assert.Single(Live("SmokePuff"));
         World.NoErrors();
     }
 
