@@ -240,6 +240,7 @@ public static partial class Scene
         {
             g.gem = g.GetComponent<SpriteRenderer>();
             g.glow = Make("Glow", Vector3.zero, g.transform).AddComponent<SpriteRenderer>();
+            Make("Sparks", Vector3.zero, g.transform).AddComponent<ParticleSystem>();
             g.gemColors = new[] { new Color(0.5f, 0.5f, 0.5f), new Color(1f, 0.5f, 0f) };
             g.glowColors = new[] { new Color(0f, 0f, 0f, 0f), Color.white };
             g.states = States(2, 0.2f);

@@ -20,6 +20,9 @@ public class DisappearingWall : MonoBehaviour, Controllable, DMonitor {
     }
 
     void beginDisappearance(Transform fromTransform) {
+        if (!collisionEnabled) {
+            return;
+        }
         // Cleared first so later triggers or control calls cannot start a second disappearance.
         collisionEnabled = false;
         SpriteRenderer[] sprites = GetComponentsInChildren<SpriteRenderer>(false);

@@ -77,14 +77,14 @@ public class IntObj_Door_SingleState : InteractableObject_SingleState
         PackagedItemRequirable package = (PackagedItemRequirable)p;
         itemRequirement = new ItemRequirement(package.itemReq);
         enabled = package.isEnabled;
-        // The open layer and sorting offset are applied again only for a door saved as used, and
-        // only to the root sprite renderer.
+        // The open layer and sorting offset are applied again only for a door saved as used, to
+        // every sprite as when it opened.
         if (!enabled && package.state <= 0)
         {
             playAnimation();
             doorComponent.layer = LayerMask.NameToLayer(doorLayer_Open);
-            SpriteRenderer renderer = doorComponent.GetComponent<SpriteRenderer>();
-            renderer.sortingOrder += sortingOrderOffset;
+            SpriteRenderer[] doodads = doorComponent.GetComponentsInChildren<SpriteRenderer>(true);
+            for (int i = 0; i < doodads.Length; i++) { doodads[i].sortingOrder += sortingOrderOffset; }
         }
         return true;
     }

@@ -53,8 +53,8 @@ public class EnableObjects
                 enable = false;
                 break;
             case ControlType.Toggle:
-                // Toggle flips the object's current active state in the hierarchy.
-                enable = !affectedObject.activeInHierarchy;
+                // Toggle flips the object's own active flag.
+                enable = !affectedObject.activeSelf;
                 break;
         }
         affectedObject.SetActive(enable);

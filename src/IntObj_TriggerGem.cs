@@ -112,11 +112,11 @@ public class IntObj_TriggerGem : IntObj_Controller, I_Vulnerable, SaveableCompon
 
     void playParticles()
     {
-        // State 0 plays no particles. The state is used unclamped here, so it must be a valid
-        // gemColors index.
+        // State 0 plays no particles. A state past the end of the color list uses the last color,
+        // as in setGemColor.
         if (getState() > 0 && partSys != null )
         {
-            partSys.startColor = gemColors[getState()];
+            partSys.startColor = gemColors[Mathf.Min(getState(), gemColors.Length - 1)];
             partSys.Play();
         }
     }

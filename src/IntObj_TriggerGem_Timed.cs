@@ -95,10 +95,10 @@ public class IntObj_TriggerGem_Timed : IntObj_Controller_Timed, I_Vulnerable
 
     void playParticles()
     {
-        // State 0 plays no particles. The state must be a valid gemColors index here.
+        // State 0 plays no particles. A state past the end of the color list uses the last color.
         if (getState() > 0 && partSys != null)
         {
-            partSys.startColor = gemColors[getState()];
+            partSys.startColor = gemColors[Mathf.Min(getState(), gemColors.Length - 1)];
             partSys.Play();
         }
     }

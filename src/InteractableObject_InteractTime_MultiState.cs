@@ -91,7 +91,7 @@ public class InteractableObject_InteractTime_MultiState : InteractableObject_Int
     void playAnimation(int s)
     {
         Animator a = GetComponent<Animator>();
-        if (a != null)
+        if (a != null && !string.IsNullOrEmpty(states[s].animationTriggerName))
             a.SetTrigger(states[s].animationTriggerName);
     }
     
@@ -125,6 +125,9 @@ public class InteractableObject_InteractTime_MultiState : InteractableObject_Int
         }
 
         enabled = d.isEnabled; 
+        // Saved during the cooldown: it runs again, as after a use.
+        if ( !enabled )
+            StartCoroutine(cooldown( states[currentStateNum].interactCooldown ));
         	
 		return true;
 	}	

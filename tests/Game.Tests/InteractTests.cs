@@ -228,6 +228,21 @@ public class InteractTests
         World.NoErrors();
     }
 
+    [Fact]
+    public void WinchSavedDuringItsCooldownCanBeUsedAgainAfterALoad()
+    {
+        IntObj_Controller_InteractTime winch = null;
+        Load(() => winch = Scene.Winch(here, 0.5f));
+        Hold(0.7f);
+        Assert.False(winch.enabled);
+        PackagedComponent saved = winch.save();
+        Load(() => winch = Scene.Winch(here, 0.5f));
+        winch.load(saved);
+        Host.Seconds(1f);
+        Assert.True(winch.enabled);
+        World.NoErrors();
+    }
+
     // I5
     [Fact]
     public void CallButtonBringsTheElevatorAndANewStopExtendsItsRun()
@@ -303,6 +318,23 @@ public class InteractTests
         Host.Seconds(1.5f);
         Assert.Equal(0, gem.getState());
         Assert.False(light.activeSelf);
+        World.NoErrors();
+    }
+
+    [Fact]
+    public void GemsStruckIntoAStatePastTheirLastColourRaiseNoError()
+    {
+        IntObj_TriggerGem gem = null;
+        IntObj_TriggerGem_Timed timed = null;
+        Load(() => { gem = Scene.Gem(new Vector3(0.7f, 0.8f, 0f)); timed = Scene.TimedGem(new Vector3(0.7f, 0.8f, 0f), 0.5f); });
+        gem.states = new[] { gem.states[0], gem.states[1], gem.states[1] };
+        timed.states = new[] { timed.states[0], timed.states[1], timed.states[1] };
+        Press("Attack");
+        Host.Seconds(1f);
+        Assert.Equal(2, timed.getState());
+        Press("Attack");
+        Host.Seconds(0.5f);
+        Assert.Equal(2, gem.getState());
         World.NoErrors();
     }
 

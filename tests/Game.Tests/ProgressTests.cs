@@ -144,6 +144,19 @@ public class ProgressTests : IDisposable
     }
 
     [Fact]
+    public void AnOpenedDoorReloadsWithEverySpriteDrawnBehind()
+    {
+        IntObj_Door_SingleState door = null;
+        Load(() => { door = Scene.Door(new Vector3(-0.5f, 1f, 0f), "Door"); Scene.Make("Panel", Vector3.zero, door.doorComponent.transform).AddComponent<SpriteRenderer>(); });
+        Press("Interact");
+        Key(KeyCode.F1);
+        LevelManager.ReloadLevel(0f);
+        Host.Seconds(2f);
+        Assert.All(door.doorComponent.GetComponentsInChildren<SpriteRenderer>(true), r => Assert.Equal(-20, r.sortingOrder));
+        World.NoErrors();
+    }
+
+    [Fact]
     public void TakingAWatchedRelicSavesAndSendsThePlayerBackToTheSpawn()
     {
         Load(() => Scene.SaveAndWarpOn(Scene.Pickup(new Vector3(5f, 1f, 0f), "Shadow Scroll", "Relic").gameObject));
