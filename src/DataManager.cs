@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.IO;
 using UnityEngine.UI;
@@ -128,7 +130,7 @@ public class DataManager : MonoBehaviour {
 		//_________________________________________________ PREP
 		BinaryFormatter bf = new BinaryFormatter();
 		try{
-			FileStream file = File.Create(Application.persistentDataPath + SAVED_GAME_FILENAME);
+			using FileStream file = File.Create(Application.persistentDataPath + SAVED_GAME_FILENAME);
 			
 			GameData data = new GameData();
 			//_________________________________________________ player data
@@ -165,8 +167,8 @@ public class DataManager : MonoBehaviour {
 			return false;
 		}
 		//_________________________________________________ PREP
-		BinaryFormatter bf = new BinaryFormatter();
-		FileStream file = File.Open(Application.persistentDataPath + SAVED_GAME_FILENAME, FileMode.Open);
+		BinaryFormatter bf = new BinaryFormatter { Binder = new SaveDataBinder() };
+		using FileStream file = File.Open(Application.persistentDataPath + SAVED_GAME_FILENAME, FileMode.Open);
 		GameData data = (GameData)bf.Deserialize(file);
 		file.Close();
 		//_________________________________________________ player data
@@ -197,8 +199,8 @@ public class DataManager : MonoBehaviour {
 			return false;
 		}
 		//_________________________________________________ PREP
-		BinaryFormatter bf = new BinaryFormatter();
-		FileStream file = File.Open(Application.persistentDataPath + SAVED_GAME_FILENAME, FileMode.Open);
+		BinaryFormatter bf = new BinaryFormatter { Binder = new SaveDataBinder() };
+		using FileStream file = File.Open(Application.persistentDataPath + SAVED_GAME_FILENAME, FileMode.Open);
 		GameData data = (GameData)bf.Deserialize(file);
 		file.Close();;
 		//_________________________________________________ world data
@@ -227,5 +229,21 @@ public class DataManager : MonoBehaviour {
 			}
 		}
 		return false;
+	}
+}
+
+//_________________________________________________ a save file may come from elsewhere, so reading one builds only the save data types the game writes, and throws for any other.
+public class SaveDataBinder : SerializationBinder {
+	static readonly Type[] saveTypes = { typeof(GameData), typeof(PlayerData), typeof(WorldData), typeof(SceneData), typeof(SavedGameObject),
+		typeof(SerializableTransform), typeof(SerializableVector3), typeof(SerializableQuaternion), typeof(SerializableColor),
+		typeof(InventoryItem), typeof(ItemRequirement), typeof(MetaGameStats), typeof(MetaGameStats.LevelStats) };
+
+	public override Type BindToType(string assemblyName, string typeName) {
+		//_________________________________________________ only the game's own types are looked up; every PackagedComponent is a saved component
+		Type type = typeof(SaveDataBinder).Assembly.GetType(typeName);
+		if (type != null && (Array.IndexOf(saveTypes, type) >= 0 || typeof(PackagedComponent).IsAssignableFrom(type))) {
+			return type;
+		}
+		throw new SerializationException("The save file holds '" + typeName + "', which is not save data.");
 	}
 }

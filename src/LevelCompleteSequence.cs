@@ -181,10 +181,10 @@ public class LevelCompleteSequence : MonoBehaviour {
         stat.valueText.color = statCountColor;
         stat.valueText.gameObject.SetActive(true);
 
-        // The step is fixed from the smoothed frame time, so the count lasts about
-        // STAT_VALUE_COUNT_TIME. For example, 120 s at 0.016 s per frame gives 1.92 s per step,
-        // about 62 steps. A value of 0 skips the loop.
-        float countInterval = value * Time.smoothDeltaTime / STAT_VALUE_COUNT_TIME;
+        // The step is fixed from the real frame time, so the count lasts about
+        // STAT_VALUE_COUNT_TIME even while Time.timeScale is 0. For example, 120 s at 0.016 s per
+        // frame gives 1.92 s per step, about 62 steps. A value of 0 skips the loop.
+        float countInterval = value * Time.unscaledDeltaTime / STAT_VALUE_COUNT_TIME;
         float counter = 0;
         while(counter < value) {
             counter = Mathf.Min(counter + countInterval, value);

@@ -30,7 +30,7 @@ public class MetaGameStats {
 		//_________________________________________________ PREP
 		BinaryFormatter bf = new BinaryFormatter();
 		try{
-			FileStream file = File.Create(Application.persistentDataPath + FILENAME);
+			using FileStream file = File.Create(Application.persistentDataPath + FILENAME);
 			
 			MetaGameStats data = new MetaGameStats(SceneManager.sceneCountInBuildSettings);;
 			
@@ -53,8 +53,8 @@ public class MetaGameStats {
 			return;
 		}
 		//_________________________________________________ PREP
-		BinaryFormatter bf = new BinaryFormatter();
-		FileStream file = File.Open(Application.persistentDataPath + FILENAME, FileMode.Open);
+		BinaryFormatter bf = new BinaryFormatter { Binder = new SaveDataBinder() };
+		using FileStream file = File.Open(Application.persistentDataPath + FILENAME, FileMode.Open);
 		if (file.Length > 0) {
 			MetaGameStats data = (MetaGameStats)bf.Deserialize(file);
 			file.Close();

@@ -53,6 +53,9 @@ public class Objective : UnityEngine.MonoBehaviour, SaveableComponent
     this.descriptionText.text = packagedObjective.description;
     this.maxProgress = packagedObjective.maxProgress;
     this.currentProgress = packagedObjective.currentProgress;
+    // Completion is cleared as in setObjective, so the refresh below shows the saved progress.
+    this.complete = false;
+    this.makeAnimatorBoolCall("Complete", false);
     // Audio is off so restoring a finished objective plays no completion sound.
     this.updateProgressText(false);
     return true;

@@ -1,4 +1,7 @@
 using System;
+using System.IO;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -181,6 +184,25 @@ public class ProgressTests : IDisposable
         World.NoErrors();
     }
 
+    [Fact]
+    public void ASaveFileHoldingAnythingButSaveDataIsRefused()
+    {
+        Load(null);
+        foreach (string file in new[] { DataManager.SAVED_GAME_FILENAME, "/meta.dat" })
+            using (FileStream f = File.Create(Application.persistentDataPath + file)) new BinaryFormatter().Serialize(f, new Stranger());
+        Assert.Throws<SerializationException>(() => DataManager.main.loadGameFromFile());
+        Assert.Throws<SerializationException>(() => DataManager.main.loadWorldData());
+        Assert.Throws<SerializationException>(() => new MetaGameStats(2).loadFromFile());
+        Assert.False(Stranger.Built);
+    }
+
+    [Serializable]
+    class Stranger
+    {
+        public static bool Built;
+        [OnDeserialized] void Done(StreamingContext c) { Built = true; }
+    }
+
     // I12
     [Fact]
     public void FinishingALevelRanksItAndOpensTheNext()
@@ -224,6 +246,24 @@ public class ProgressTests : IDisposable
         Assert.True(detected.color.b < 0.5f);
         Until(() => seq.finalRank.valueText.gameObject.activeSelf, 20f);
         Assert.Equal("Perfect!", seq.finalRank.valueText.text);
+    }
+
+    [Fact]
+    public void TheClearTimeCountsEvenWhilePaused()
+    {
+        LevelCompleteSequence seq = null;
+        Load(() =>
+        {
+            Scene.Portal<IntObj_PortalDoor>(new Vector3(0f, 1f, 0f), new Vector2(2f, 1f), 1);
+            seq = Scene.LevelComplete(60f);
+        });
+        Press("Interact", 0.8f);
+        Until(() => seq.clearTimeStat.titleText.gameObject.activeSelf, 20f);
+        PauseGame.Pause();
+        Host.Seconds(3f);
+        Assert.Equal(Utils.getFormattedTime(seq.clearTime) + " (Best: None)", seq.clearTimeStat.valueText.text);
+        PauseGame.Unpause();
+        Until(() => seq.finalRank.valueText.gameObject.activeSelf, 20f);
     }
 
     [Fact]
@@ -314,6 +354,27 @@ public class ProgressTests : IDisposable
         Assert.Equal("(0/1)", keys.progressText.text);
         UI_Objectives.CompleteObjective("keys");
         Assert.True(UI_Objectives.Instance.AllObjectivesCompleted);
+        World.NoErrors();
+    }
+
+    [Fact]
+    public void ALoadedObjectiveShowsItsSavedProgressAgain()
+    {
+        Objective main = null;
+        Load(() =>
+        {
+            // Its save ID is set before it wakes, as a scene holds it.
+            main = Scene.ListedObjective("main", "- Find the lift", 1);
+            main.gameObject.SetActive(false);
+            Scene.Saveable(main.gameObject, "objective", components: true);
+            main.gameObject.SetActive(true);
+        });
+        Key(KeyCode.F1);
+        UI_Objectives.CompleteObjective("main");
+        Assert.Equal("(Complete)", main.progressText.text);
+        Key(KeyCode.F2);
+        Assert.False(main.Complete);
+        Assert.Equal("(0/1)", main.progressText.text);
         World.NoErrors();
     }
 
