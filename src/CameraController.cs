@@ -20,6 +20,7 @@ public class CameraController : MonoBehaviour {
     private Camera                  thisCamera;
     private LayerMask               normalCulling;
     private Coroutine               screenShakeCoroutine;
+    private Transform               shakeParent;
 
 	// Use this for initialization.
 	void Awake () {
@@ -72,6 +73,7 @@ public class CameraController : MonoBehaviour {
     public Coroutine transitionTo (Transform target, float zoom, float time, AnimationCurve curve, bool lockon = false) {
         // Stop previous transitions/shakes.
         StopAllCoroutines();
+        stopScreenShake();
 
         // If transition is instant, move camera immediately.
         if (time <= 0) {
@@ -103,6 +105,7 @@ public class CameraController : MonoBehaviour {
         // Stop previous shakes.
         if (screenShakeCoroutine != null)
             StopCoroutine(screenShakeCoroutine);
+        stopScreenShake();
 
         // Begin new shake.
         screenShakeCoroutine = StartCoroutine(screenShake(intensity, time, screenShakeCurve));
@@ -126,7 +129,7 @@ public class CameraController : MonoBehaviour {
         }
 
         set {
-            lockOffset = value;
+            lockOffset = Extensions.withZ(value, lockOffset.z);
         }
     }
 
@@ -178,7 +181,7 @@ public class CameraController : MonoBehaviour {
     // Shake the camera up and down.
     private IEnumerator screenShake (float intensity, float time, AnimationCurve curve) {
         // Create new GameObject to act as a camera parent, then parent the camera to it.
-        Transform parent = new GameObject().transform;
+        Transform parent = shakeParent = new GameObject().transform;
         transform.parent = parent;
 
         // Set percentages.
@@ -204,5 +207,14 @@ public class CameraController : MonoBehaviour {
         // Unparent the camera from the fake parent and destroy the parent.
         transform.parent = null;
         Destroy(parent.gameObject);
+    }
+
+    // A stopped shake leaves the camera under its fake parent: put the camera back where the shake
+    // found it and destroy the parent.
+    private void stopScreenShake () {
+        if (shakeParent == null)
+            return;
+        transform.SetParent(null, false);
+        Destroy(shakeParent.gameObject);
     }
 }

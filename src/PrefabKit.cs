@@ -77,6 +77,7 @@ public class PrefabKit : Kit<string, SpawnedPrefab>, DMonitor
             return null;
 
         GameObject go = spawn(effect, parent, position);
+        if (go == null) return null;
         go.name = savedName;
         // The sentinel reports back to this kit, and notifyOfDeath drops the entry so the name can
         // be reused.

@@ -47,7 +47,7 @@ public class SceneCamera : MonoBehaviour {
 	}
 	
 	void OnTriggerEnter2D(Collider2D incoming) {
-		if (SceneCamera.current != this) {
+		if (SceneCamera.current != this && Player._PhysicsBody.contains(incoming)) {
 			SceneCamera.current = this;
 			apply();
 		}

@@ -123,6 +123,7 @@ public class SpriteBody : MonoBehaviour {
         float i = 0;
         while (i <= 1) {
             Colors = Extensions.Lerp(Colors, colorLayers.Peek(), end, i);
+            if (i >= 1) yield break;
             i = Mathf.Min(1, i + (1 / t) * Time.deltaTime);
             yield return null;
         }
@@ -137,6 +138,7 @@ public class SpriteBody : MonoBehaviour {
             }
             else {
                 Colors = colorLayers.Peek();
+                yield break;
             }
             i = Mathf.Min(1, i + (1 / t) * Time.deltaTime);
             yield return null;

@@ -27,9 +27,8 @@ public class SpriteTiling : MonoBehaviour {
 		lockToScale ();
 		// Offset is applied after the scale lock, in local space.
 		transform.Translate (positionLocks.x, positionLocks.y, 0);
-        // Grid size follows world scale; a scale of 3.4 gives 4 columns because the loops run
-        // while the index is below it.
-        gridUnits = new Vector2(Mathf.Abs(transform.lossyScale.x), Mathf.Abs(transform.lossyScale.y));
+        // Grid size follows world scale, rounded up to whole tiles; a scale of 3.4 gives 4 columns.
+        gridUnits = new Vector2(Mathf.Ceil(Mathf.Abs(transform.lossyScale.x)), Mathf.Ceil(Mathf.Abs(transform.lossyScale.y)));
         if (original.sprite == null) {
 			return;
 		}
@@ -173,14 +172,15 @@ public class SpriteTiling : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Non-zero locks set a world scale by dividing through every ancestor's scale, including this
-	/// transform's old one; zero keeps the local scale.
+	/// Non-zero locks set a world scale by dividing through every ancestor's scale; zero keeps the
+	/// local scale.
 	/// </summary>
 	private void lockToScale(){
 		float x = (scaleLocks.x != 0)?scaleLocks.x: transform.localScale.x ;
 		float y = (scaleLocks.y != 0)?scaleLocks.y: transform.localScale.y ;
 		Vector3 newScale = new Vector3(x, y, 1);
 		foreach (Transform parent in GetComponentsInParent<Transform>()) {
+			if(parent == transform) continue;
 			if(scaleLocks.x != 0){
 				newScale.x /= parent.localScale.x;
 			}

@@ -42,8 +42,8 @@ public class Spritesplosion : MonoBehaviour {
 
 		public void applySettings(GameObject particle){
 			Collider2D col = addCollider(particle);
-			// An unknown layer name gives -1, which Unity rejects.
-			particle.layer = LayerMask.NameToLayer(collisionLayer);
+			// An unknown layer name gives -1, which Unity rejects, so the particle stays on Default.
+			particle.layer = Mathf.Max(0, LayerMask.NameToLayer(collisionLayer));
 			setScale(col);
 			col.sharedMaterial = material;
 		}

@@ -113,10 +113,15 @@ public class Tiles : MonoBehaviour
         float scaleY = scaleLock.y != 0 ? scaleLock.y : transform.localScale.y;
         Vector3 scale = new Vector3(scaleX, scaleY, 1);
 
-        // GetComponentsInParent includes this transform, so the locked axis is also divided by its
-        // own current local scale, not just the parents'.
+        // GetComponentsInParent includes this transform, which is skipped: only the parents' scales
+        // divide the locked axis.
         foreach (Transform parent in transform.GetComponentsInParent<Transform>())
         {
+            if (parent == transform)
+            {
+                continue;
+            }
+
             if (scaleLock.x != 0)
             {
                 scale.x /= parent.localScale.x;

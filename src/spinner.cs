@@ -8,7 +8,8 @@ public class spinner : MonoBehaviour {
 
     void Start() {
 
-        spin = GetComponent<Transform>();
+        if (spin == null)
+            spin = GetComponent<Transform>();
         
     }
 
@@ -16,6 +17,6 @@ public class spinner : MonoBehaviour {
 
         trans = new Vector3(spin.rotation.x, spin.rotation.y, spin.rotation.z);
         // Scaling by Time.deltaTime makes the z turn rate speed degrees per second of scaled time.
-        spin.Rotate(trans.x, trans.y, speed* Time.deltaTime);
+        spin.Rotate(0, 0, speed* Time.deltaTime);
 	}
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -246,6 +247,13 @@ public class PlayerJobsTests
         Assert.True(player.actor.GetComponent<SpriteRenderer>().color.g < 0.9f);
         Host.Seconds(0.5f);
         Assert.Equal(Color.white.ToString(), Tint(player.actor));
+
+        bool ended = false;
+        IEnumerator Wait(Coroutine fade) { yield return fade; ended = true; }
+        player.StartCoroutine(Wait(player.actor.applyGradient(new Gradient(), 0.2f)));
+        Host.Seconds(0.4f);
+        Assert.True(ended);
+        Assert.Null(player.actor.playEffectSaved("dust", "no such effect", player.transform, Vector3.zero));
         World.NoErrors();
     }
 

@@ -32,6 +32,17 @@ public class WorldTests
         return Physics2D.CircleCastAll(at, radius, Vector2.zero, 0f, LayerMask.GetMask(layer)).Length;
     }
 
+    static Sprite Art() { return Sprite.Create(new Texture2D(100, 100), new Rect(0f, 0f, 100f, 100f), new Vector2(0.5f, 0.5f)); }
+
+    /// <summary>A sprite of local scale 2 with a tiling script that is not awake yet, so its locks can be set first.</summary>
+    static T Unawake<T>(Vector3 at) where T : Component
+    {
+        GameObject go = Scene.Make("Locked", at, null, "Ground");
+        go.transform.localScale = new Vector3(2f, 2f, 1f);
+        go.AddComponent<SpriteRenderer>().sprite = Art();
+        return go.AddComponent<T>();
+    }
+
     static Color Overlay()
     {
         object main = typeof(UIColorOverlay).GetField("main", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
@@ -320,11 +331,13 @@ public class WorldTests
             Scene.SceneCamera(new Vector3(5f, 3f, -10f), 8f, 2f, 4f);
             Scene.SceneCamera(new Vector3(-3f, 1f, 0f), 6f, 2f, 4f, true);
             Scene.ScreenFlash(new Vector3(0f, 1f, 0f), Color.white, 10f);
+            Scene.Rock(new Vector3(5f, 6f, 0f), 1);
         });
         CameraController cam = CameraController.main;
         Assert.InRange(Overlay().a, 0.3f, 0.9f);
         Host.Seconds(0.6f);
         Assert.Equal(0f, Overlay().a);
+        Assert.True(SceneCamera.current == null);
         WalkUntil(1f, () => SceneCamera.current != null);
         Host.Seconds(0.6f);
         Assert.Equal(5f, cam.transform.position.x, 2);
@@ -332,12 +345,15 @@ public class WorldTests
         cam.screenShake(1f, 0.5f);
         Host.Frames(3);
         Assert.True(cam.transform.position.y > 3.1f);
+        cam.screenShake(1f, 0.5f);
         Host.Seconds(0.6f);
         Assert.Null(cam.transform.parent);
         Assert.Equal(3f, cam.transform.position.y, 2);
 
+        cam.screenShake(1f, 2f);
         WalkUntil(-1f, () => player.transform.position.x < -6f, 5f);
         Host.Seconds(0.6f);
+        Assert.Null(cam.transform.parent);
         Assert.Same(player.transform, cam.LockTarget);
         Assert.Equal(player.transform.position.x, cam.transform.position.x, 2);
         Assert.Equal(6f, Camera.main.orthographicSize, 2);
@@ -411,6 +427,9 @@ public class WorldTests
         Tiles tiles = null;
         ConveyorBelt_Tiling left = null, right = null;
         Chain chain = null;
+        SpriteTiling lockedTiling = null;
+        Tiles lockedTiles = null;
+        Sprite corner = Art();
         Load(() =>
         {
             tiling = Scene.Tiled<SpriteTiling>(new Vector3(10f, 5f, 0f), 3f, 2f);
@@ -418,6 +437,13 @@ public class WorldTests
             left = Scene.Conveyor(new Vector3(5f, 8f, 0f), 3f, -1f);
             right = Scene.Conveyor(new Vector3(-5f, 8f, 0f), 3f, 1f);
             chain = Scene.Chain(new Vector3(0f, 10f, 0f), 2f);
+            lockedTiling = Unawake<SpriteTiling>(new Vector3(20f, 5f, 0f));
+            lockedTiling.scaleLocks = new Vector2(2.5f, 0f);
+            lockedTiling.topLeftCorner = new[] { corner };
+            lockedTiling.gameObject.SetActive(true);
+            lockedTiles = Unawake<Tiles>(new Vector3(-20f, 5f, 0f));
+            lockedTiles.scaleLock = new Vector2(3f, 0f);
+            lockedTiles.gameObject.SetActive(true);
         });
         Assert.Equal(6, tiling.transform.childCount);
         Assert.False(tiling.GetComponent<SpriteRenderer>().enabled);
@@ -427,6 +453,11 @@ public class WorldTests
         Assert.True(right.transform.GetChild(1).GetComponent<Animator>().GetBool("isMovingRight"));
         Assert.Equal(-2f, left.GetComponent<SurfaceEffector2D>().speed);
         Assert.Equal(6, chain.transform.childCount);
+        Assert.Equal(2.5f, lockedTiling.transform.lossyScale.x, 3);
+        Assert.Equal(6, lockedTiling.transform.childCount);
+        Assert.Single(lockedTiling.GetComponentsInChildren<SpriteRenderer>(), r => r.sprite == corner && r.gameObject != lockedTiling.gameObject);
+        Assert.Equal(3f, lockedTiles.transform.lossyScale.x, 3);
+        Assert.Equal(6, lockedTiles.transform.childCount);
         World.NoErrors();
     }
 
@@ -434,13 +465,23 @@ public class WorldTests
     public void DecorationsTurnAndChangeColour()
     {
         GameObject go = null;
-        Load(() => go = Scene.Decoration(Vector3.zero));
+        Transform wheel = null;
+        Load(() =>
+        {
+            go = Scene.Decoration(Vector3.zero);
+            GameObject flipped = Scene.Decoration(new Vector3(30f, 0f, 0f));
+            flipped.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
+            wheel = Scene.Make("Wheel", Vector3.zero, flipped.transform).transform;
+            flipped.GetComponent<spinner>().spin = wheel;
+        });
         SpriteRenderer sprite = go.GetComponent<SpriteRenderer>();
         GradientColor gradient = go.GetComponent<GradientColor>();
         Assert.Equal(4, Count(Vector2.zero, 5f, "PhysicsObject"));
-        float turned = go.transform.rotation.eulerAngles.z;
+        float turned = go.transform.rotation.eulerAngles.z, spun = wheel.localEulerAngles.z;
         Host.Seconds(0.5f);
         Assert.Equal(45f, go.transform.rotation.eulerAngles.z - turned, 0);
+        Assert.Equal(22.5f, wheel.localEulerAngles.z - spun, 1);
+        Assert.Equal(-1f, (wheel.rotation * Vector3.forward).z, 3);
         Assert.True(sprite.color.b > sprite.color.r && sprite.color.r > 0f);
         Host.Seconds(0.6f);
         Assert.Equal(new Color(0f, 0f, 1f), sprite.color);
