@@ -8,7 +8,7 @@ public static partial class Scene
 {
     static AudioClip Clip(string name, float seconds = 0.1f) { return AudioClip.Create(name, (int)(44100 * seconds), 1, 44100, false); }
 
-    static Sprite Art() { return Sprite.Create(new Texture2D(100, 100), new Rect(0f, 0f, 100f, 100f), new Vector2(0.5f, 0.5f)); }
+    public static Sprite Art() { return Sprite.Create(new Texture2D(100, 100), new Rect(0f, 0f, 100f, 100f), new Vector2(0.5f, 0.5f)); }
 
     static AnimationCurve Curve(float from, float to) { return new AnimationCurve(new Keyframe(0f, from), new Keyframe(1f, to)); }
 

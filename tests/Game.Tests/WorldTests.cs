@@ -32,14 +32,12 @@ public class WorldTests
         return Physics2D.CircleCastAll(at, radius, Vector2.zero, 0f, LayerMask.GetMask(layer)).Length;
     }
 
-    static Sprite Art() { return Sprite.Create(new Texture2D(100, 100), new Rect(0f, 0f, 100f, 100f), new Vector2(0.5f, 0.5f)); }
-
     /// <summary>A sprite of local scale 2 with a tiling script that is not awake yet, so its locks can be set first.</summary>
     static T Unawake<T>(Vector3 at) where T : Component
     {
         GameObject go = Scene.Make("Locked", at, null, "Ground");
         go.transform.localScale = new Vector3(2f, 2f, 1f);
-        go.AddComponent<SpriteRenderer>().sprite = Art();
+        go.AddComponent<SpriteRenderer>().sprite = Scene.Art();
         return go.AddComponent<T>();
     }
 
@@ -429,7 +427,7 @@ public class WorldTests
         Chain chain = null;
         SpriteTiling lockedTiling = null;
         Tiles lockedTiles = null;
-        Sprite corner = Art();
+        Sprite corner = Scene.Art();
         Load(() =>
         {
             tiling = Scene.Tiled<SpriteTiling>(new Vector3(10f, 5f, 0f), 3f, 2f);
