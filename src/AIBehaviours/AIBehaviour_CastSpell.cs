@@ -36,8 +36,8 @@ namespace AIBehaviours {
         }
 
         void castSpell() {
-            // The object casts make this a plain reference comparison.
-            if (AI.Brain.ActiveState == null || (object)AI.Brain.ActiveState != (object)this) {
+            // ActiveState is an IState, so this is a plain reference comparison.
+            if (AI.Brain.ActiveState == null || AI.Brain.ActiveState != this) {
                 return;
             }
 
@@ -45,7 +45,7 @@ namespace AIBehaviours {
         }
 
         void endSpell() {
-            if ((object)AI.Brain.ActiveState != (object)this) {
+            if (AI.Brain.ActiveState != this) {
                 return;
             }
 
@@ -53,7 +53,7 @@ namespace AIBehaviours {
         }
 
         void onStun() {
-            if ((object)AI.Brain.ActiveState != (object)this) {
+            if (AI.Brain.ActiveState != this) {
                 return;
             }
 
