@@ -53,8 +53,8 @@ public class Probe : MonoBehaviour {//probes 'allow' electricity to pass when th
     /// </summary>
     private bool ping() {
         if (NOT) {
-            return Physics2D.Linecast(transform.position, transform.position, (int)layerMask).collider == null;
+            return Physics2D.Linecast(transform.position, transform.position, layerMask).collider == null;
         }
-        return Physics2D.Linecast(transform.position, transform.position, (int)layerMask).collider != null;
+        return Physics2D.Linecast(transform.position, transform.position, layerMask).collider != null;
     }
 }
