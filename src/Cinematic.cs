@@ -160,7 +160,7 @@ public class Cinematic : MonoBehaviour
         {
             return null;
         }
-        SpeechBubble bubble = Instantiate(speechBubbles[index], speaker.actor.Overhead.position, Quaternion.identity) as SpeechBubble;
+        SpeechBubble bubble = Instantiate(speechBubbles[index], speaker.actor.Overhead.position, Quaternion.identity);
         bubble.attachTo(speaker);
         return bubble;
     }

@@ -120,11 +120,11 @@ public class Cinematic_Molachai_3Scrolls : Cinematic
         sounds[0].Stop();
         // Effects self-destruct after 3 seconds; OnExit covers the case where the scene ends
         // first.
-        effects[0] = Instantiate(spellEffects[0], molachai.transform.position, Quaternion.identity) as GameObject;
+        effects[0] = Instantiate(spellEffects[0], molachai.transform.position, Quaternion.identity);
         Destroy(effects[0], 3);
         molachai.actor.setAnimatorBool("DramaticFall", true);
         molachai.actor.flashColor(Color.magenta, 2f);
-        scroll = Instantiate(shadowScroll, molachai.transform.position, Quaternion.identity) as GameObject;
+        scroll = Instantiate(shadowScroll, molachai.transform.position, Quaternion.identity);
         yield return dialogue[3].showDialogue();
         // Nekodemus walks to the spawned scroll before it is removed, so the scroll must exist
         // until this moveTo ends.
@@ -138,7 +138,7 @@ public class Cinematic_Molachai_3Scrolls : Cinematic
         yield return new WaitForSeconds(1.5f);
         nekodemus.actor.setAnimatorBool("Spell 2", false);
         yield return new WaitForSeconds(0.25f);
-        effects[1] = Instantiate(spellEffects[1], nekodemus.transform.position, Quaternion.identity) as GameObject;
+        effects[1] = Instantiate(spellEffects[1], nekodemus.transform.position, Quaternion.identity);
         Destroy(effects[1], 3);
         sounds[1].Stop();
         sounds[2].Play();
@@ -153,7 +153,7 @@ public class Cinematic_Molachai_3Scrolls : Cinematic
         yield return speech(dialogue[6], molachai);
         yield return speech(dialogue[7], Player.main);
         yield return speech(dialogue[8], molachai);
-        key = (Instantiate(droppedKey, playerWalk[1].position, Quaternion.identity) as GameObject).GetComponent<InteractableObject>();
+        key = Instantiate(droppedKey, playerWalk[1].position, Quaternion.identity).GetComponent<InteractableObject>();
         yield return speech(dialogue[9], molachai);
         yield return Player.main.moveTo(playerWalk[1].position);
         key.OnInteract();

@@ -42,7 +42,7 @@ namespace AIBehaviours
 			float startAngle = (target == null ? 0 : Utils.lineAngle (castPoint.position, target.worldCenterOfMass)) - (totalWidth / 2);
 			for (int i = 0; i < numMissiles; i++) {
 				Quaternion rotation = target == null ? Quaternion.identity : Quaternion.Euler (0, 0, startAngle + angleDifference * i);
-				GameObject newMissile = Instantiate (missile, castPoint.position, rotation) as GameObject;
+				GameObject newMissile = Instantiate (missile, castPoint.position, rotation);
 				newMissile.GetOrAddComponent<Missile> ().damage = new Damage (damage);
 				foreach(var collider in newMissile.GetComponentsInChildren<Collider2D> ())
 				{

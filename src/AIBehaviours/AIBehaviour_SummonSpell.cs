@@ -36,7 +36,7 @@ namespace AIBehaviours
 		{
 			// Without a target the summon appears at the caster.
 			Transform spawn = target == null ? AI.transform : target;
-			GameObject newSummon = Instantiate (summoned, spawn.position, Quaternion.identity) as GameObject;
+			GameObject newSummon = Instantiate (summoned, spawn.position, Quaternion.identity);
 			if (attachToTarget) {
 				newSummon.transform.parent = spawn;
 			}

@@ -33,7 +33,7 @@ namespace AIBehaviours
     		if (location == null) return;
 
     		// Create Summon
-            GameObject obj = Instantiate(summoned, location.position, Quaternion.identity) as GameObject;
+            GameObject obj = Instantiate(summoned, location.position, Quaternion.identity);
     		// The sentinel reports the summon's death back here so its location frees up.
     		obj.AddComponent<DeathSentinel>().monitor = this;
     		active.Add(obj, location);

@@ -56,7 +56,7 @@ namespace AIBehaviours
             if (precursor != null) Destroy(precursor);
             
             // Create Summon
-            GameObject obj = Instantiate(summoned, location, Quaternion.identity) as GameObject;
+            GameObject obj = Instantiate(summoned, location, Quaternion.identity);
             
             // Parent
             if (attachToTarget) obj.transform.parent = target;
