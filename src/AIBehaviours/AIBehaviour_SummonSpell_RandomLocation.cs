@@ -33,16 +33,16 @@ namespace AIBehaviours
     		if (location == null) return;
 
     		// Create Summon
-            GameObject obj = Instantiate(summoned, location.position, Quaternion.identity);
+            GameObject newSummon = Instantiate(summoned, location.position, Quaternion.identity);
     		// The sentinel reports the summon's death back here so its location frees up.
-    		obj.AddComponent<DeathSentinel>().monitor = this;
-    		active.Add(obj, location);
+    		newSummon.AddComponent<DeathSentinel>().monitor = this;
+    		active.Add(newSummon, location);
 
     		// Parent
-            if (attachToTarget) obj.transform.parent = location.transform;
+            if (attachToTarget) newSummon.transform.parent = location.transform;
 
             // Lifespan
-            if (lifespan > 0) Destroy(obj, lifespan);
+            if (lifespan > 0) Destroy(newSummon, lifespan);
         }
 
     	Transform getNextLocation() {

@@ -56,13 +56,13 @@ namespace AIBehaviours
             if (precursor != null) Destroy(precursor);
             
             // Create Summon
-            GameObject obj = Instantiate(summoned, location, Quaternion.identity);
+            GameObject newSummon = Instantiate(summoned, location, Quaternion.identity);
             
             // Parent
-            if (attachToTarget) obj.transform.parent = target;
+            if (attachToTarget) newSummon.transform.parent = target;
             
             // Lifespan
-            if (lifespan > 0) Destroy(obj, lifespan);
+            if (lifespan > 0) Destroy(newSummon, lifespan);
         }
 
         /// <summary>
