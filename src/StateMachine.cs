@@ -118,8 +118,7 @@ public class StateMachine
         {
             if (states.Count > 0)
             {
-                IState temp = states.Peek();
-                return temp;
+                return states.Peek();
             }
 
             return null;
