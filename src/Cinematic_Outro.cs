@@ -82,7 +82,7 @@ public class Cinematic_Outro : Cinematic
         molachai.moveTo(movePoints[5].position, 0.25f);
         // After this, OnExit must not touch rahkan or Player.main.
         Destroy(rahkan.gameObject);
-        yield return new WaitForSeconds(5);
+        yield return new WaitForSeconds(CREDITS_DELAY);
         MusicController.Playing.FadeOUT(3);
         yield return new WaitForSeconds(3f);
         MusicController.Play("Credits");
