@@ -174,7 +174,7 @@ public class CollisionEffects : MonoBehaviour
     {
         foreach(CollisionInteraction effect in collisionInteractions){
             // Skips interactions whose layer mask lacks the other object's layer.
-            if (((int)effect.collisionLayers & 1 << incoming.gameObject.layer) == 0) { continue; }
+            if ((effect.collisionLayers & 1 << incoming.gameObject.layer) == 0) { continue; }
 
             effect.collisionEffects(incoming,soundKit);
             // Runs after effects so sounds and prefabs still play before the object is destroyed.

@@ -63,7 +63,7 @@ public class Combatant : Character, I_Destructible, I_Vulnerable {
 	}
 	public float PercentHealth {
 		// Divides by maxHealth, so a maxHealth of zero yields infinity or NaN.
-		get { return (float)health / (float)maxHealth; }
+		get { return (float)health / maxHealth; }
 	}
 	#endregion
 	

@@ -32,7 +32,7 @@ public class LinearTargeting : ProjectileTargeting {
 
 		//create the end point graphic
 		Quaternion targetRotation = (rotateTargetingIcon) ? Quaternion.Euler(0f, 0f, theLine.getAngle() * Mathf.Rad2Deg) : Quaternion.identity;
-		GameObject graphic = Instantiate(targetingGraphic, theLine.endPoint, targetRotation) as GameObject;
+		GameObject graphic = Instantiate(targetingGraphic, theLine.endPoint, targetRotation);
     endPointGraphic = graphic.transform;
 
 		//after the theLine line has been initialized, initialize the targetingParticles

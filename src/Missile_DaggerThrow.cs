@@ -27,7 +27,7 @@ public class Missile_DaggerThrow : Missile
         base.OnStart();
 
         interactableComponent = GetComponentInChildren<IntObj_DaggerThrow>();
-        birthPosition = (Vector2)transform.position;
+        birthPosition = transform.position;
 
         returnDelay.startTimer();
     }
@@ -44,7 +44,7 @@ public class Missile_DaggerThrow : Missile
             // dagger touched by a foe does nothing.
             if (collision.relativeVelocity.magnitude >= minVelocity && rigid_body.IsAwake())
             {
-                var _stunEffect = Instantiate(stunEffect, takeDamage.rigid_body.worldCenterOfMass, stunEffect.transform.rotation) as GameObject;
+                var _stunEffect = Instantiate(stunEffect, takeDamage.rigid_body.worldCenterOfMass, stunEffect.transform.rotation);
 
                 // Parenting the effect keeps it over the foe while it moves.
                 _stunEffect.transform.parent = takeDamage.transform;

@@ -33,7 +33,7 @@ public class ParabolicTargeting : MonoBehaviour
     void Start()
     {
         hitPoint = Instantiate(collisionGraphic,
-            transform.position, collisionGraphic.transform.rotation) as GameObject;
+            transform.position, collisionGraphic.transform.rotation);
 
         // Scales the marker so its collider radius equals radius, e.g. radius 1 over collider 0.5
         // gives scale 2.
@@ -52,7 +52,7 @@ public class ParabolicTargeting : MonoBehaviour
         if (Time.time >= lastSpawn + spawnRate && isEnabled)
         {
             clone = Instantiate(targetingParticles, transform.position,
-                targetingParticles.transform.rotation) as GameObject;
+                targetingParticles.transform.rotation);
 
             ParabolicMovement p = clone.GetComponent<ParabolicMovement>();
             p.speed = speed;
@@ -90,7 +90,7 @@ public class ParabolicTargeting : MonoBehaviour
         {
             GameObject p = Instantiate(targetingParticles,
                 trajectory.getPoint(i * spawnRate, speed),
-                targetingParticles.transform.rotation) as GameObject;
+                targetingParticles.transform.rotation);
 
             ParabolicMovement pM = p.GetComponent<ParabolicMovement>();
 

@@ -211,7 +211,7 @@ public class PlayerInventory : MonoBehaviour {
     }
     public GameObject spawn(InventoryItem item, Vector3 position) {
         if (itemPrefabs.ContainsKey(item.name)) {
-            GameObject g = Instantiate(itemPrefabs[item.name],position,Quaternion.identity) as GameObject;
+            GameObject g = Instantiate(itemPrefabs[item.name],position,Quaternion.identity);
             // Gives the spawned object the item's saved ID, removing any ID it already registered
             // so the scene table keeps one entry per ID.
             if (!string.IsNullOrEmpty(item.UID)) {

@@ -57,7 +57,7 @@ public class ProjectileTargeting : MonoBehaviour {
   }
 
   protected virtual void createParticle(Vector2 location, float t) {
-    GameObject target_point_obj = (GameObject)Instantiate(particleSettings.particleType, location, Quaternion.identity);
+    GameObject target_point_obj = Instantiate(particleSettings.particleType, location, Quaternion.identity);
     targetingParticles.Add(new TargetingParticle(target_point_obj.transform, t));
 	}
 

@@ -23,7 +23,7 @@ public class SmokeBombProjectile : ParabolicMovement {
 	}
 	
 	private void explode() {
-		GameObject e = Instantiate(explosion, transform.position, explosion.transform.rotation) as GameObject;
+		GameObject e = Instantiate(explosion, transform.position, explosion.transform.rotation);
 		e.GetComponent<TimedLife>().lifeSpan = cloudDuration;
 		smokeCloudEffect.transform.parent = null;
 		smokeCloudEffect.gameObject.SetActive(true);

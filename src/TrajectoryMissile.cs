@@ -70,7 +70,7 @@ public class TrajectoryMissile : MonoBehaviour
             else
             {
                 Debug.Log(location + " / " + missileTrajectory.LastDist);
-                transform.position = (Vector3)missileTrajectory.point(location);
+                transform.position = missileTrajectory.point(location);
             }
         }
     }

@@ -35,7 +35,7 @@ public class TrajectoryTargeting : ProjectileTargeting
         initializeParticles();
 
         // Needs theTrajectory, so this must come after initializeTrajectory.
-        GameObject particle = Instantiate(targetingGraphic, theTrajectory.LastImpactPoint, Quaternion.identity) as GameObject;
+        GameObject particle = Instantiate(targetingGraphic, theTrajectory.LastImpactPoint, Quaternion.identity);
         endPointGraphic = particle.transform;
 
         collisionUpdate.startTimer();

@@ -29,7 +29,7 @@ public class TrajectoryTargeting_New1 : ProjectileTargeting
         initializeTrajectory();
         initializeParticles();
 
-        GameObject particle = Instantiate(targetingGraphic, theTrajectory.LastImpactPoint, Quaternion.identity) as GameObject;
+        GameObject particle = Instantiate(targetingGraphic, theTrajectory.LastImpactPoint, Quaternion.identity);
         endPointGraphic = particle.transform;
 
         collisionUpdate.startTimer();

@@ -117,7 +117,7 @@ public class Weapon : MonoBehaviour {
         // Without a target the missile flies straight ahead.
         float angle = missileTarget != null ? Utils.lineAngle(origin, missileTarget.worldCenterOfMass)
                                             : (transform.lossyFacing().x > 0 ? 0f : 180f);
-        GameObject m = Instantiate(attack.missile, origin, Quaternion.Euler(0, 0, angle)) as GameObject;
+        GameObject m = Instantiate(attack.missile, origin, Quaternion.Euler(0, 0, angle));
 
         GameObject source = owner != null ? owner.gameObject : gameObject;
         Missile missile = m.GetComponent<Missile>();
