@@ -378,8 +378,8 @@ public class Player : Combatant {
 
         if (ft_kit.elementExists(ft_backstab_damage) && d.amount >= damageEffectThreshold)
 			kit = new FloatingTextSettings( ft_kit.getElement(ft_backstab_damage) );
-		else if (ft_kit.elementExists(0))
-			kit = new FloatingTextSettings( ft_kit.getElement(0) );
+		else if (ft_kit.elementExists(ft_damage))
+			kit = new FloatingTextSettings( ft_kit.getElement(ft_damage) );
 		else
 		return;
 
