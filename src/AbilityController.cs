@@ -81,9 +81,7 @@ public class AbilityController : MonoBehaviour{
 
 	//returns an array of UI_Icons representing the player's abilities
 	private UI_Icon[] createIcons() {
-		int num = actives.Length;
-
-		UI_Icon[] result = new UI_Icon[num];
+		UI_Icon[] result = new UI_Icon[actives.Length];
 		for(int i = 0; i < actives.Length; i++) {
 			if(actives[i].enabled) {
 				result[i] = new UI_Icon(actives[i].abilityName, actives[i].icon);

@@ -36,22 +36,22 @@ public class Missile_DaggerThrow : Missile
     {
         destroyParticles();
 
-        var takeDamage = collision.collider.GetComponent<Character>();
+        var character = collision.collider.GetComponent<Character>();
 
-        if (takeDamage != null)
+        if (character != null)
         {
             // Only counts as a stunning hit when fast enough and the body is awake, so a resting
             // dagger touched by a foe does nothing.
             if (collision.relativeVelocity.magnitude >= minVelocity && rigid_body.IsAwake())
             {
-                var _stunEffect = Instantiate(stunEffect, takeDamage.rigid_body.worldCenterOfMass, stunEffect.transform.rotation);
+                var _stunEffect = Instantiate(stunEffect, character.rigid_body.worldCenterOfMass, stunEffect.transform.rotation);
 
                 // Parenting the effect keeps it over the foe while it moves.
-                _stunEffect.transform.parent = takeDamage.transform;
+                _stunEffect.transform.parent = character.transform;
 
                 blood.Play();
 
-                stickToTransform(takeDamage.transform);
+                stickToTransform(character.transform);
                 stickTimer.startTimer(damage.hitStun);
                 stunned = true;
 

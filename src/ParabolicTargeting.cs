@@ -37,10 +37,10 @@ public class ParabolicTargeting : MonoBehaviour
 
         // Scales the marker so its collider radius equals radius, e.g. radius 1 over collider 0.5
         // gives scale 2.
-        float s = hitPoint.GetComponent<CircleCollider2D>().radius;
-        float s2 = radius / s;
+        float colliderRadius = hitPoint.GetComponent<CircleCollider2D>().radius;
+        float scale = radius / colliderRadius;
 
-        hitPoint.transform.localScale = new Vector2(s2, s2);
+        hitPoint.transform.localScale = new Vector2(scale, scale);
         initiateTrajectory();
     }
 

@@ -73,9 +73,9 @@ public class PlayerAbility_DaggerThrow : PlayerAbility_TargetedMissile {
   }
 
 	public override GameObject launchMissile(Vector3 origin, Vector3 rotation){
-		GameObject temp = base.launchMissile(origin, rotation);
+		GameObject dagger = base.launchMissile(origin, rotation);
 
-    missile = temp.GetComponent<Missile_DaggerThrow>();
+    missile = dagger.GetComponent<Missile_DaggerThrow>();
     missile.Source = Player._GameObject;
 
 		// Losing the weapon here is what makes canUse fail, and returnDelay locks recall for its
@@ -84,7 +84,7 @@ public class PlayerAbility_DaggerThrow : PlayerAbility_TargetedMissile {
 		returnDelay.startTimer();
 		mustReturn = true;
 
-    return temp;
+    return dagger;
   }
 
 	public void returnDagger(){

@@ -10,9 +10,9 @@ public class PlayerAbility_Flashbang : PlayerAbility_Active {
   public override void OnStart(){
     Player._Actor.setAnimatorTrigger(animationTriggerName);
 
-    GameObject temp = missile.spawn(Player._Position);
+    GameObject bomb = missile.spawn(Player._Position);
 		// The bomb keeps the player's horizontal speed and drops straight down at dropSpeed.
-		temp.GetComponent<Rigidbody2D>().velocity = new Vector2(Player._Rigidbody.velocity.x, -dropSpeed);
+		bomb.GetComponent<Rigidbody2D>().velocity = new Vector2(Player._Rigidbody.velocity.x, -dropSpeed);
 
     startCooldown();
   }

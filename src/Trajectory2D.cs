@@ -58,10 +58,10 @@ public class Trajectory2D {
     //y component of the distance
     float b = dist.y;
     //angle to hit the target
-    float temp = Mathf.Atan((Mathf.Pow(v, 2) + Mathf.Sqrt(Mathf.Pow(v, 4) - g * (g * Mathf.Pow(a, 2) + 2 * b * Mathf.Pow(v, 2)))) / (g * a));
+    float angle = Mathf.Atan((Mathf.Pow(v, 2) + Mathf.Sqrt(Mathf.Pow(v, 4) - g * (g * Mathf.Pow(a, 2) + 2 * b * Mathf.Pow(v, 2)))) / (g * a));
     // The square root of a negative gives NaN when the target is out of reach at speed v, and the
     // previous angle is kept then. Atan only covers -90° to 90°, so a target on the left adds PI.
-    return (float.IsNaN(temp)) ? lastAngle : (a < 0) ? temp + Mathf.PI : temp;
+    return (float.IsNaN(angle)) ? lastAngle : (a < 0) ? angle + Mathf.PI : angle;
   }
 
   //convinience version

@@ -35,8 +35,8 @@ public class TrajectoryTargeting : ProjectileTargeting
         initializeParticles();
 
         // Needs theTrajectory, so this must come after initializeTrajectory.
-        GameObject particle = Instantiate(targetingGraphic, theTrajectory.LastImpactPoint, Quaternion.identity);
-        endPointGraphic = particle.transform;
+        GameObject graphic = Instantiate(targetingGraphic, theTrajectory.LastImpactPoint, Quaternion.identity);
+        endPointGraphic = graphic.transform;
 
         collisionUpdate.startTimer();
     }
@@ -83,9 +83,9 @@ public class TrajectoryTargeting : ProjectileTargeting
     {
         Vector2 mouseWorldPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 
-        float dist = theTrajectory.angleToHit(mouseWorldPos);
+        float angle = theTrajectory.angleToHit(mouseWorldPos);
 
-        return dist;
+        return angle;
     }
 
     private float getMouseVelocity()

@@ -29,8 +29,8 @@ public class TrajectoryTargeting_New1 : ProjectileTargeting
         initializeTrajectory();
         initializeParticles();
 
-        GameObject particle = Instantiate(targetingGraphic, theTrajectory.LastImpactPoint, Quaternion.identity);
-        endPointGraphic = particle.transform;
+        GameObject graphic = Instantiate(targetingGraphic, theTrajectory.LastImpactPoint, Quaternion.identity);
+        endPointGraphic = graphic.transform;
 
         collisionUpdate.startTimer();
     }
