@@ -47,7 +47,7 @@ public class HideInside : MonoBehaviour {
         Player player = character as Player;
         if(player != null) {
             if(entering) { PlayerAbility_DaggerThrow.main.endUse(); }
-            player.CanUseAbilities = !entering;;
+            player.CanUseAbilities = !entering;
         }
         character.StealthLocked = entering;
         character.CanInteract = !entering;

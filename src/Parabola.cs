@@ -66,8 +66,7 @@ public class Parabola
             beginning = getPoint(t, pointSpan);
             Vector2 ending = getPoint(t + pointSpan, pointSpan);
 
-            float d = Vector2.Distance(beginning, ending);
-            length += d;
+            length += Vector2.Distance(beginning, ending);
         }
 
         return length;

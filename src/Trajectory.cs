@@ -38,8 +38,7 @@ public class Trajectory
             point = getPoint(i, checkSpeed);
             nextPoint = getPoint(i + checkSpeed, checkSpeed);
 
-            float dist = Vector2.Distance(point, nextPoint);
-            result += dist;
+            result += Vector2.Distance(point, nextPoint);
         }
 
         return result;

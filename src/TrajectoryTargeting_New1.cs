@@ -77,8 +77,7 @@ public class TrajectoryTargeting_New1 : ProjectileTargeting
         {
             Vector2 mouseWorldPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
             // Atan2 gives radians, the same unit as degToRad(45) used at construction.
-            float ang = Mathf.Atan2(mouseWorldPos.y - Origin.y, mouseWorldPos.x - Origin.x);
-            theTrajectory.angle = ang;
+            theTrajectory.angle = Mathf.Atan2(mouseWorldPos.y - Origin.y, mouseWorldPos.x - Origin.x);
 
             // Speed grows with horizontal distance to the cursor times targetingPrecision, clamped
             // to velocityLimits.
