@@ -35,7 +35,7 @@ public class LinearTargeting : ProjectileTargeting {
 		GameObject graphic = Instantiate(targetingGraphic, theLine.endPoint, targetRotation);
     endPointGraphic = graphic.transform;
 
-		//after the theLine line has been initialized, initialize the targetingParticles
+		//after the line has been initialized, initialize the targetingParticles
 		initializeParticles();
 
 	}
@@ -89,7 +89,7 @@ public class LinearTargeting : ProjectileTargeting {
 		if(rotateTargetingIcon)
 			endPointGraphic.rotation = Quaternion.Euler(0f, 0f, theLine.getAngle(theLine.points.Length-2, theLine.points.Length-1) * Mathf.Rad2Deg);
 		
-    //enforcement points are painted on theLine line and are moved at speed, looping around when endpoints are exceeded
+    //enforcement points are painted on the line and are moved at speed, looping around when endpoints are exceeded
 		moveParticles(particleSettings.speed);
   }
 
