@@ -24,7 +24,7 @@ public class ConveyorBelt_Tiling : MonoBehaviour
         for (int i = 0; i < Scale.y; i ++){
             for (int j = 0; j < Scale.x; j++){
                 Vector3 pos = new Vector3(firstChildOffset + (transform.position.x + j * Mathf.Sign(firstChildOffset)),transform.position.y - i,transform.position.z);
-                GameObject linkInstance = Instantiate(beltLink,pos,beltLink.transform.rotation) as GameObject;
+                GameObject linkInstance = Instantiate(beltLink,pos,beltLink.transform.rotation);
                 linkInstance.GetComponent<Animator>().speed *= speedScale;
                 if (speedScale != 0) {
                     linkInstance.GetComponent<Animator>().SetBool("Moving", true);

@@ -29,7 +29,7 @@ public class DamageRegion_DOT : DamageRegion, DMonitor {
         if (Affected.ContainsKey(t)) {
             Affected[t].initialize(damage, duration, numberOfTicks, gameObject);
         } else {
-            GameObject newEffect = Instantiate(effect, t.position, effect.transform.rotation) as GameObject;
+            GameObject newEffect = Instantiate(effect, t.position, effect.transform.rotation);
             newEffect.transform.parent = t;
             // The sentinel reports when the effect is disabled, so its dictionary entry can be
             // dropped.

@@ -56,7 +56,7 @@ public class Destructible : MonoBehaviour, I_Destructible, I_Vulnerable, Saveabl
             return;
         }
 
-        GameObject corpse = Instantiate(death_Prefab, pos, death_Prefab.transform.rotation) as GameObject;
+        GameObject corpse = Instantiate(death_Prefab, pos, death_Prefab.transform.rotation);
         corpse.SetActive(true);
     }
 

@@ -17,7 +17,7 @@ public class Dispenser : MonoBehaviour, Controllable {
         while (dispensedObjects.Count >= maxWorld) {
             Destroy(dispensedObjects.Dequeue());
         }
-        dispensedObjects.Enqueue(GameObject.Instantiate(objectType, birthLocation.position, birthLocation.rotation) as GameObject);
+        dispensedObjects.Enqueue(GameObject.Instantiate(objectType, birthLocation.position, birthLocation.rotation));
     }
 
     public void controlOn() {
