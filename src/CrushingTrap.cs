@@ -67,8 +67,7 @@ public class CrushingTrap : MonoBehaviour {
         // A contact counts as the bottom when it is within 0.3 units of the collider's lowest
         // edge.
         float distToBottom = Mathf.Abs(collisionPoint.y - thisCollider.bounds.min.y);
-        float abs = 0.3f;
-        return distToBottom < abs;
+        return distToBottom < 0.3f;
     }
 
     IEnumerator switchToMovementState(MovementType state, float delay) {
