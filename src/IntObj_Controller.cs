@@ -38,9 +38,7 @@ public class ControlledObject : Controllable
     /// </summary>
     public void controlOn()
     {
-        Controllable cObject = null;
-
-        cObject = controlledObject.GetComponentInChildren<Controllable>();
+        Controllable cObject = controlledObject.GetComponentInChildren<Controllable>();
 
         if (cObject != null)
         {
@@ -50,9 +48,7 @@ public class ControlledObject : Controllable
 
     public void controlOff()
     {
-        Controllable cObject = null;
-
-        cObject = controlledObject.GetComponentInChildren<Controllable>();
+        Controllable cObject = controlledObject.GetComponentInChildren<Controllable>();
 
         if (cObject != null)
         {
