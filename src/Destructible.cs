@@ -64,7 +64,7 @@ public class Destructible : MonoBehaviour, I_Destructible, I_Vulnerable, Saveabl
         SpawnItems spawner = GetComponentInChildren<SpawnItems>(true);
         // Saved as destroyed only when inactive and the spawner is absent or empty. An inactive
         // object still holding items saves as not destroyed.
-        bool destroyed = !gameObject.activeInHierarchy ? spawner != null && spawner.Count < 1 || spawner == null : false;
+        bool destroyed = !gameObject.activeInHierarchy && (spawner != null && spawner.Count < 1 || spawner == null);
         return new PackagedDestructible(this, destroyed);
     }
 
