@@ -54,7 +54,7 @@ public class Spawner : MonoBehaviour, Controllable {
 			if (rend == null) {
 				return;
 			}
-			rend.sortingOrder += (int)(orderStutter * UnityEngine.Random.Range (-1, 2));
+			rend.sortingOrder += orderStutter * UnityEngine.Random.Range (-1, 2);
 		}
 	}
 
