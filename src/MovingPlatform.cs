@@ -40,12 +40,12 @@ public class MovingPlatform : MonoBehaviour, Controllable, SaveableComponent
 
 		// Built even when not inserted, it marks the start position so the platform can come back
 		// to it.
-		GameObject finalPoint = new GameObject();
-		finalPoint.transform.position = transform.position;
+		GameObject firstPoint = new GameObject();
+		firstPoint.transform.position = transform.position;
 
 		if (createFirstTravelPoint)
 		{
-			travelPoints.Insert(0, finalPoint.transform);
+			travelPoints.Insert(0, firstPoint.transform);
 		}
 
 		// Moves the target off the start point; with one point and Loops the clamp gives index 0.

@@ -104,10 +104,10 @@ public class PushableObject : MonoBehaviour {
         float ab = angleBuffer * .5f; // "angle buffer"
         // Atan2 gives -180 to 180, so the absolute value is 0 with the player to the right and 180
         // to the left; with a buffer of 75, the player counts from 0 to 37.5 or from 142.5 to 180.
-        float ratio = Mathf.Abs(getAngle(playerCollider.bounds.center));
+        float angle = Mathf.Abs(getAngle(playerCollider.bounds.center));
 
-        float temp = (playerCollider.bounds.center.x > boxCenter.x) ? 0 : 180;
-        if (ratio > temp - ab && ratio < temp + ab) {
+        float sideAngle = (playerCollider.bounds.center.x > boxCenter.x) ? 0 : 180;
+        if (angle > sideAngle - ab && angle < sideAngle + ab) {
             return true;
         }
         return false;
