@@ -77,7 +77,6 @@ public class PressurePlate : MonoBehaviour {
         Vector2 boxOrigin = triggerCollider.bounds.center;
         Vector2 boxSize = triggerCollider.bounds.size;
         // Zero-distance cast acts as an overlap test over the trigger's bounds.
-        Collider2D boxCast = Physics2D.BoxCast(boxOrigin, boxSize, 0, Vector2.zero, 0, collisionLayers).collider;
-        return boxCast != null;
+        return Physics2D.BoxCast(boxOrigin, boxSize, 0, Vector2.zero, 0, collisionLayers).collider != null;
     }
 }

@@ -132,8 +132,7 @@ public class SpawnItems : MonoBehaviour, DMonitor, SaveableComponent{
 				result[i] = true;
 			}
 		}
-		PackagedItemSpawner p = new PackagedItemSpawner (this, result);
-		return p;
+		return new PackagedItemSpawner (this, result);
 	}
 	public bool load(PackagedComponent p){
 		// Any other package type is rejected and leaves the slots untouched.

@@ -29,8 +29,7 @@ public class Spawner : MonoBehaviour, Controllable {
 			}
 			// Each axis is drawn independently, so the scale can be non-uniform; local z becomes
 			// 0.
-			Vector2 scalar = new Vector2 (UnityEngine.Random.Range (scaleMin.x, scaleMax.x), UnityEngine.Random.Range (scaleMin.y, scaleMax.y));
-			p.transform.localScale = scalar;
+			p.transform.localScale = new Vector2 (UnityEngine.Random.Range (scaleMin.x, scaleMax.x), UnityEngine.Random.Range (scaleMin.y, scaleMax.y));
 		}
 		public void setRotation(GameObject p){
 			if (!changeRotation) {
@@ -39,8 +38,7 @@ public class Spawner : MonoBehaviour, Controllable {
 			// Keeps x and y tilt, replacing only the z rotation.
 			float x = p.transform.rotation.eulerAngles.x;
 			float y = p.transform.rotation.eulerAngles.y;
-			Quaternion r = Quaternion.Euler (x, y, UnityEngine.Random.Range (rotationMin, rotationMax));
-			p.transform.rotation = r;
+			p.transform.rotation = Quaternion.Euler (x, y, UnityEngine.Random.Range (rotationMin, rotationMax));
 		}
 		public void setColor(GameObject p){
 			SpriteRenderer rend = p.GetComponent<SpriteRenderer> ();
