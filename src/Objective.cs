@@ -41,7 +41,7 @@ public class Objective : UnityEngine.MonoBehaviour, SaveableComponent
 
   public PackagedComponent save()
   {
-    return (PackagedComponent) new PackagedObjective((SaveableComponent) this, this);
+    return new PackagedObjective(this, this);
   }
 
   public bool load(PackagedComponent p)
@@ -68,14 +68,14 @@ public class Objective : UnityEngine.MonoBehaviour, SaveableComponent
 
   public void makeAnimatorTriggerCall(string trigger)
   {
-    if (!((UnityEngine.Object) this.animator != (UnityEngine.Object) null))
+    if (this.animator == null)
       return;
     this.animator.SetTrigger(trigger);
   }
 
   public void makeAnimatorBoolCall(string boolean, bool value)
   {
-    if (!((UnityEngine.Object) this.animator != (UnityEngine.Object) null))
+    if (this.animator == null)
       return;
     this.animator.SetBool(boolean, value);
   }
@@ -95,7 +95,7 @@ public class Objective : UnityEngine.MonoBehaviour, SaveableComponent
     this.makeAnimatorTriggerCall("New");
     if (showEffect)
     {
-      if ((UnityEngine.Object) this.setSound != (UnityEngine.Object) null)
+      if (this.setSound != null)
         this.setSound.Play();
       if (this.gameObject.activeInHierarchy)
       {
@@ -105,21 +105,21 @@ public class Objective : UnityEngine.MonoBehaviour, SaveableComponent
         return this.StartCoroutine(this.waitForAnimator(0));
       }
     }
-    return (UnityEngine.Coroutine) null;
+    return null;
   }
 
   public UnityEngine.Coroutine updateProgressText(bool playAudio = true)
   {
     // Once complete, further progress changes are ignored until setObjective resets it.
     if (this.Complete)
-      return (UnityEngine.Coroutine) null;
+      return null;
     // Coroutines can only start on an active object, and waiting needs an enabled animator.
-    bool flag = this.gameObject.activeInHierarchy && (UnityEngine.Object) this.animator != (UnityEngine.Object) null && this.animator.enabled;
+    bool flag = this.gameObject.activeInHierarchy && this.animator != null && this.animator.enabled;
     if (this.FirstComplete)
     {
       this.complete = true;
       this.progressText.text = "(Complete)";
-      if (playAudio && (UnityEngine.Object) this.completeSound != (UnityEngine.Object) null)
+      if (playAudio && this.completeSound != null)
         this.completeSound.Play();
       if (flag)
       {
@@ -136,13 +136,12 @@ public class Objective : UnityEngine.MonoBehaviour, SaveableComponent
         return this.StartCoroutine(this.waitForAnimator(0));
       }
     }
-    return (UnityEngine.Coroutine) null;
+    return null;
   }
 
   private System.Collections.IEnumerator waitForAnimator(int layerIndex)
   {
-    Objective objective = this;
-    if ((UnityEngine.Object) objective.animator == (UnityEngine.Object) null)
+    if (this.animator == null)
     {
       yield break;
     }
@@ -150,9 +149,9 @@ public class Objective : UnityEngine.MonoBehaviour, SaveableComponent
     {
       // Waits a frame so the transition from the trigger or bool has started before its length is
       // read.
-      yield return (object) new UnityEngine.WaitForEndOfFrame();
+      yield return new UnityEngine.WaitForEndOfFrame();
       // Real time, so a paused timeScale does not stall the wait.
-      yield return (object) new UnityEngine.WaitForSecondsRealtime(objective.animator.GetNextAnimatorStateInfo(layerIndex).length);
+      yield return new UnityEngine.WaitForSecondsRealtime(this.animator.GetNextAnimatorStateInfo(layerIndex).length);
     }
   }
 }
