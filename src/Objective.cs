@@ -55,7 +55,7 @@ public class Objective : UnityEngine.MonoBehaviour, SaveableComponent
     this.currentProgress = packagedObjective.currentProgress;
     // Completion is cleared as in setObjective, so the refresh below shows the saved progress.
     this.complete = false;
-    this.makeAnimatorBoolCall("Complete", false);
+    this.makeAnimatorBoolCall(ANIM_COMPLETE_BOOL, false);
     // Audio is off so restoring a finished objective plays no completion sound.
     this.updateProgressText(false);
     return true;
@@ -85,14 +85,14 @@ public class Objective : UnityEngine.MonoBehaviour, SaveableComponent
     // Clear completion first, or the updateProgressText call below would return early without
     // refreshing the text.
     this.complete = false;
-    this.makeAnimatorBoolCall("Complete", false);
+    this.makeAnimatorBoolCall(ANIM_COMPLETE_BOOL, false);
     this.descriptionText.text = description;
     this.maxProgress = maxProgress;
     this.currentProgress = 0;
     // With maxProgress 0 this marks the objective complete at once, silently, since 0 >= 0.
     this.updateProgressText(false);
     this.gameObject.SetActive(true);
-    this.makeAnimatorTriggerCall("New");
+    this.makeAnimatorTriggerCall(ANIM_NEW_TRIGGER);
     if (showEffect)
     {
       if (this.setSound != null)
@@ -123,7 +123,7 @@ public class Objective : UnityEngine.MonoBehaviour, SaveableComponent
         this.completeSound.Play();
       if (flag)
       {
-        this.animator.SetBool("Complete", true);
+        this.animator.SetBool(ANIM_COMPLETE_BOOL, true);
         return this.StartCoroutine(this.waitForAnimator(0));
       }
     }
@@ -132,7 +132,7 @@ public class Objective : UnityEngine.MonoBehaviour, SaveableComponent
       this.progressText.text = "(" + this.currentProgress.ToString() + "/" + this.maxProgress.ToString() + ")";
       if (flag)
       {
-        this.animator.SetTrigger("Update");
+        this.animator.SetTrigger(ANIM_UPDATE_TRIGGER);
         return this.StartCoroutine(this.waitForAnimator(0));
       }
     }
