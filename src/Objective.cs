@@ -114,14 +114,14 @@ public class Objective : UnityEngine.MonoBehaviour, SaveableComponent
     if (this.Complete)
       return null;
     // Coroutines can only start on an active object, and waiting needs an enabled animator.
-    bool flag = this.gameObject.activeInHierarchy && this.animator != null && this.animator.enabled;
+    bool canWaitForAnimator = this.gameObject.activeInHierarchy && this.animator != null && this.animator.enabled;
     if (this.FirstComplete)
     {
       this.complete = true;
       this.progressText.text = "(Complete)";
       if (playAudio && this.completeSound != null)
         this.completeSound.Play();
-      if (flag)
+      if (canWaitForAnimator)
       {
         this.animator.SetBool(ANIM_COMPLETE_BOOL, true);
         return this.StartCoroutine(this.waitForAnimator(0));
@@ -130,7 +130,7 @@ public class Objective : UnityEngine.MonoBehaviour, SaveableComponent
     else
     {
       this.progressText.text = "(" + this.currentProgress.ToString() + "/" + this.maxProgress.ToString() + ")";
-      if (flag)
+      if (canWaitForAnimator)
       {
         this.animator.SetTrigger(ANIM_UPDATE_TRIGGER);
         return this.StartCoroutine(this.waitForAnimator(0));
