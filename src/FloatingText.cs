@@ -86,7 +86,7 @@ public class FloatingText : MonoBehaviour {
         return null;
 
         // The spawn point is position plus settings.offset.
-        GameObject instantiation = Instantiate(Resources.Load<GameObject>(resourcesPath), position + animationSettings.offset, Quaternion.identity) as GameObject;
+        GameObject instantiation = Instantiate(Resources.Load<GameObject>(resourcesPath), position + animationSettings.offset, Quaternion.identity);
 
         // Get script and send the settings through
         FloatingText ft = instantiation.GetComponent<FloatingText>();
