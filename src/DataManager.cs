@@ -202,7 +202,7 @@ public class DataManager : MonoBehaviour {
 		BinaryFormatter bf = new BinaryFormatter { Binder = new SaveDataBinder() };
 		using FileStream file = File.Open(Application.persistentDataPath + SAVED_GAME_FILENAME, FileMode.Open);
 		GameData data = (GameData)bf.Deserialize(file);
-		file.Close();;
+		file.Close();
 		//_________________________________________________ world data
 		worldData = data.worldData;
 		//_________________________________________________ confirmation message

@@ -32,7 +32,7 @@ public class MetaGameStats {
 		try{
 			using FileStream file = File.Create(Application.persistentDataPath + FILENAME);
 			
-			MetaGameStats data = new MetaGameStats(SceneManager.sceneCountInBuildSettings);;
+			MetaGameStats data = new MetaGameStats(SceneManager.sceneCountInBuildSettings);
 			
 			for (int i = 0; i < levelStats.Length; i++) {
 				data.levelStats[i] = levelStats[i];
