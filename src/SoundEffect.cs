@@ -118,7 +118,7 @@ public class SoundEffect {
             // Spawned at the holder: Noise.Start moves it by the offset.
             GameObject noise = Object.Instantiate(
                 SFX_Controller.master.noisePrefab, attachedTo.position, Quaternion.identity
-            ) as GameObject;
+            );
 
             noise.GetComponent<Noise>().initialize(alertLevel, alertRadius, offset);
         }

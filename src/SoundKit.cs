@@ -19,7 +19,7 @@ public class SoundKit : Kit<string, SoundEffect> {
     }
 
     // Spawn and play a sound with the given name (if is in kit).
-    public new AudioSource Play (string soundName) {
+    public AudioSource Play (string soundName) {
         // Exit if doesn't exist.
         if (elementExists(soundName))
             return getElement(soundName).Play(transform);
@@ -28,7 +28,7 @@ public class SoundKit : Kit<string, SoundEffect> {
     }
 
     // Spawn and play a sound with the given index (if is in kit).
-    public new AudioSource Play (int index) {
+    public AudioSource Play (int index) {
         // Exit if doesn't exist.
         if (elementExists(index))
             return getElement(index).Play(transform);

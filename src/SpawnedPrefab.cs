@@ -31,7 +31,7 @@ public class SpawnedPrefab{
             return null;
         }
         // Offset is added in world space and is not rotated.
-        GameObject instance = UnityEngine.Object.Instantiate (prefab, position + offset, rotation) as GameObject;
+        GameObject instance = UnityEngine.Object.Instantiate (prefab, position + offset, rotation);
 		// lifeTime 0 or less keeps the instance forever; decayTime chooses a fading timer over an
 		// instant one.
 		if (lifeTime > 0) {

@@ -129,7 +129,7 @@ public class Spritesplosion : MonoBehaviour {
 			return;
 		}
 		foreach (Rigidbody2D p in particles) {
-			GameObject attached = Instantiate (attachedPrefab, p.transform.position, attachedPrefab.transform.rotation) as GameObject;
+			GameObject attached = Instantiate (attachedPrefab, p.transform.position, attachedPrefab.transform.rotation);
 			attached.transform.parent = p.transform;
 		}
 	}
