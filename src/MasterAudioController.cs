@@ -41,31 +41,31 @@ public class MasterAudioController : MonoBehaviour
     {
         // Converts linear 0..1 to decibels. 1 gives 0 dB, 0.5 gives about -6 dB, and 0 gives
         // negative infinity, which is clamped to -80.
-        float noisy = Mathf.Max(20f * Mathf.Log10(vol), VOLUME_MIN);
-        masterMixer.audioMixer.SetFloat(VOLUME_VALUE_NAME, noisy);
+        float decibels = Mathf.Max(20f * Mathf.Log10(vol), VOLUME_MIN);
+        masterMixer.audioMixer.SetFloat(VOLUME_VALUE_NAME, decibels);
     }
 
     public float getVolume()
     {
-        float noisy;
-        masterMixer.audioMixer.GetFloat(VOLUME_VALUE_NAME, out noisy);
+        float decibels;
+        masterMixer.audioMixer.GetFloat(VOLUME_VALUE_NAME, out decibels);
         // This uses 10 as the base, the inverse of setVolume. 0 dB gives 1 and -6 dB gives about
         // 0.5.
-        return Mathf.Pow(VOLUME_MAX, noisy / 20f);
+        return Mathf.Pow(10f, decibels / 20f);
     }
 
     public void saveVolume()
     {
-        float noisy;
+        float decibels;
         // While muted, the mixer holds VOLUME_MIN, and that value would be stored here.
-        masterMixer.audioMixer.GetFloat(VOLUME_VALUE_NAME, out noisy);
-        PlayerPrefs.SetFloat(VOLUME_VALUE_NAME, noisy);
+        masterMixer.audioMixer.GetFloat(VOLUME_VALUE_NAME, out decibels);
+        PlayerPrefs.SetFloat(VOLUME_VALUE_NAME, decibels);
     }
 
     public void loadVolume()
     {
-        float noisy = PlayerPrefs.GetFloat(VOLUME_VALUE_NAME);
-        masterMixer.audioMixer.SetFloat(VOLUME_VALUE_NAME, noisy);
+        float decibels = PlayerPrefs.GetFloat(VOLUME_VALUE_NAME);
+        masterMixer.audioMixer.SetFloat(VOLUME_VALUE_NAME, decibels);
     }
     
     public void mute(bool m)

@@ -156,9 +156,9 @@ public class MusicController : MonoBehaviour
     public void setVolume(float vol)
     {
         // Linear 0–1 to decibels, e.g. 0.5 gives about -6 dB and 0 is floored at -80.
-        float maxVolume = Mathf.Max(20 * Mathf.Log10(vol), VOLUME_MIN);
+        float decibels = Mathf.Max(20 * Mathf.Log10(vol), VOLUME_MIN);
 
-        musicMixer.audioMixer.SetFloat(VOLUME_VALUE_NAME, maxVolume);
+        musicMixer.audioMixer.SetFloat(VOLUME_VALUE_NAME, decibels);
     }
 
     public float getVolume()
@@ -168,7 +168,7 @@ public class MusicController : MonoBehaviour
         musicMixer.audioMixer.GetFloat(VOLUME_VALUE_NAME, out v);
 
         // Base 10 undoes the log in setVolume: -6 dB gives about 0.5.
-        return Mathf.Pow(VOLUME_MAX, v / 20);
+        return Mathf.Pow(10f, v / 20);
     }
 
     public void saveVolume()
