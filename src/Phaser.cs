@@ -152,11 +152,11 @@ public static class Phaser
         {
             theRenderer = r;
         }
-        public static SpriteGradientPhaser[] getArray(SpriteRenderer[] Gs)
+        public static SpriteGradientPhaser[] getArray(SpriteRenderer[] Rs)
         {
-            SpriteGradientPhaser[] A = new SpriteGradientPhaser[Gs.Length];
-            for (int i = 0; i < Gs.Length; i++) {
-                A[i] = new SpriteGradientPhaser(Gs[i]);
+            SpriteGradientPhaser[] A = new SpriteGradientPhaser[Rs.Length];
+            for (int i = 0; i < Rs.Length; i++) {
+                A[i] = new SpriteGradientPhaser(Rs[i]);
             }
             return A;
         }

@@ -25,8 +25,8 @@ public class SetColor : MonoBehaviour, SaveableComponent {
 			return false;
 		}
 		//_________________________________________________ END GUARD CLAUSES
-		PackagedSetColor p1 = (PackagedSetColor)p;
-		GetComponent<SpriteRenderer>().color = p1.savedColor.unpackage();
+		PackagedSetColor package = (PackagedSetColor)p;
+		GetComponent<SpriteRenderer>().color = package.savedColor.unpackage();
 		return true;
 	}
 

@@ -68,9 +68,9 @@ public class Spritesplosion : MonoBehaviour {
 			if(box != null){
 				box.size = new Vector2(box.size.x * colliderScale, box.size.y * colliderScale);
 			}
-			CircleCollider2D me = col.gameObject.GetComponent<CircleCollider2D>();
-			if(me != null){
-				me.radius = me.radius * colliderScale;
+			CircleCollider2D circle = col.gameObject.GetComponent<CircleCollider2D>();
+			if(circle != null){
+				circle.radius = circle.radius * colliderScale;
 			}
 		}
 	}
