@@ -15,8 +15,7 @@ public class SetColor : MonoBehaviour, SaveableComponent {
 	//_________________________________________________ SAVEABLE COMPONENT _____________________
 	//_________________________________________________ ________________________________________
 	public PackagedComponent save() {
-		PackagedSetColor p = new PackagedSetColor(this, GetComponent<SpriteRenderer>().color);
-		return p;
+		return new PackagedSetColor(this, GetComponent<SpriteRenderer>().color);
 	}
 	
 	public bool load(PackagedComponent p) {

@@ -22,8 +22,7 @@ public class SpawnedPrefab{
 		if (prefab == null) {
 			return null;
 		}
-        Quaternion rotation = prefab.transform.rotation;
-		return spawn (position, rotation);
+		return spawn (position, prefab.transform.rotation);
     }
     public GameObject spawn(Vector3 position, Quaternion rotation) {
         if (prefab == null)

@@ -140,8 +140,7 @@ public class Spritesplosion : MonoBehaviour {
 		// Direction runs from origin to particle; a particle exactly at the origin gets angle 0,
 		// pushing along +x.
 		float angle = Mathf.Atan2 (target.y - origin.y, target.x - origin.x);
-		Vector2 result = new Vector2 (Mathf.Cos (angle) * force, Mathf.Sin (angle) * force);
-		return result;
+		return new Vector2 (Mathf.Cos (angle) * force, Mathf.Sin (angle) * force);
 	}
 	Vector3 getRandomScale(){
 		float scale = particleScale.getRandom();
@@ -149,14 +148,12 @@ public class Spritesplosion : MonoBehaviour {
 	}
 
 	static Quaternion getRandomRotation(){
-		Quaternion result = Quaternion.Euler (0, 0, UnityEngine.Random.Range (0f, 359f));
-		return result;
+		return Quaternion.Euler (0, 0, UnityEngine.Random.Range (0f, 359f));
 	}
 	static Vector2 getRandomPoint(Vector2 origin, Limits radius){
 		// Spawn points spread over a ring between the radius limits.
 		float angle = UnityEngine.Random.Range (0f, 360f) * Mathf.Deg2Rad;
 		float r = radius.getRandom ();
-		Vector2 result = new Vector2 (origin.x + r * Mathf.Cos(angle), origin.y + r * Mathf.Sin(angle));
-		return result;
+		return new Vector2 (origin.x + r * Mathf.Cos(angle), origin.y + r * Mathf.Sin(angle));
 	}
 }
