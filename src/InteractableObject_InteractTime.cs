@@ -135,7 +135,7 @@ public abstract class InteractableObject_InteractTime : InteractableObject
         Vector2 spawnPos = (Vector2)this.transform.position + UIBarOffset;
 
             // Spawn the prefab
-        GameObject instance = Instantiate(interactBarPrefab, spawnPos, interactBarPrefab.transform.rotation) as GameObject;
+        GameObject instance = Instantiate(interactBarPrefab, spawnPos, interactBarPrefab.transform.rotation);
         // Only x and y come from UIBarScale. z is kept at 1.
         instance.transform.localScale = new Vector3(UIBarScale.x, UIBarScale.y, 1);
 

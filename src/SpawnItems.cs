@@ -60,7 +60,7 @@ public class SpawnItems : MonoBehaviour, DMonitor, SaveableComponent{
 		if (index < 0 || index >= spawnedItems.Length || spawnedItems[index] == null) {
 			return false;
 		}
-		GameObject spawnedObject = Instantiate (spawnedItems [index],location.position,spawnedItems[index].transform.rotation) as GameObject;
+		GameObject spawnedObject = Instantiate (spawnedItems [index],location.position,spawnedItems[index].transform.rotation);
 		// The death sentinel goes on the child holding the item component where there is one, so
 		// the dictionary key is that child, not the root instance.
 		register (findItemObject(spawnedObject),index);
