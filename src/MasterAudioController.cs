@@ -51,7 +51,7 @@ public class MasterAudioController : MonoBehaviour
         masterMixer.audioMixer.GetFloat(VOLUME_VALUE_NAME, out decibels);
         // This uses 10 as the base, the inverse of setVolume. 0 dB gives 1 and -6 dB gives about
         // 0.5.
-        return Mathf.Pow(10f, decibels / 20f);
+        return Mathf.Pow(VOLUME_MAX, decibels / 20f);
     }
 
     public void saveVolume()

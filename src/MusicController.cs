@@ -168,7 +168,7 @@ public class MusicController : MonoBehaviour
         musicMixer.audioMixer.GetFloat(VOLUME_VALUE_NAME, out v);
 
         // Base 10 undoes the log in setVolume: -6 dB gives about 0.5.
-        return Mathf.Pow(10f, v / 20);
+        return Mathf.Pow(VOLUME_MAX, v / 20);
     }
 
     public void saveVolume()

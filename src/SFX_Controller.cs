@@ -51,7 +51,7 @@ public class SFX_Controller : MonoBehaviour {
         float val;
         SFX_mixer.audioMixer.GetFloat(VOLUME_VALUE_NAME, out val);
         // Inverse of setVolume using base 10, e.g. -20 dB gives 0.1.
-        return Mathf.Pow(10f, val / 20.0f);
+        return Mathf.Pow(VOLUME_MAX, val / 20.0f);
     }
     public void saveVolume() {
         float val;
